@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Boo.Lang.Runtime;
 using UnityEngine;
-using UnityEngine.UI;
 using UnityScript.Lang;
 
 public partial class Game : MonoBehaviour
