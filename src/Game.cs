@@ -303,7 +303,7 @@ public partial class Game : MonoBehaviour
 			Saver.Set("LaunchedBefore", true);
 			Saver.Save();
 			Sport.StockRs();
-			AddCurrency(11111111);
+			AddCurrency(0);
 			AddXP(0);
 			AddFriends(Saver.GetInt("friends"));
 			if (! Saver.GetBoolean("DidUpgradeFromOldVersion")) StartCoroutine(Menu.LoadGame(-9));
@@ -311,7 +311,7 @@ public partial class Game : MonoBehaviour
 		}
 		else
 		{
-			AddCurrency(11111111);
+			AddCurrency(0);
 			AddXP(0);
 			AddFriends(Saver.GetInt("friends"));
 			StartCoroutine(Menu.LoadGame(0));

@@ -49,6 +49,8 @@ public partial class Game : MonoBehaviour {
 			Menu.Sho("GameOverVictory");
 			Menu.Hid("GameOverDefeat");
 			WonLastGame = true;
+			TriggerFireworks();
+			KickSource.PlayOneShot(FireworksSounds[Random.Range(0, FireworksSounds.Length)]);
 			VictoryBonus = 100;
 			CoinsVictory = 10;
 			Saver.Set("CoinsWinStreak", Saver.GetInt("CoinsWinStreak") + 1);
@@ -286,6 +288,10 @@ public partial class Game : MonoBehaviour {
 		OppName = (string)info[1];
 	}
 	public virtual void  Fire ( GameObject WhichFire , bool EnableIt  ){
+		WhichFire.active = EnableIt;
+		if (EnableIt) {
+			KickSource.PlayOneShot(FireLight);
+		}
 	}
 	public virtual void  Unpause ( string message  ) {
 		IsPaused = false;
