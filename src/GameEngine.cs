@@ -372,6 +372,17 @@ public partial class Game : MonoBehaviour {
 		}
 		StartCoroutine(Menu.LoadGame(Mode));
 	}
+	/// <summary>
+	/// Quick match: when the live search has found nobody after ten seconds, a recorded rival is
+	/// played instead.
+	/// </summary>
+	public virtual IEnumerator  FakeFindMatch (){
+		yield return new WaitForSeconds(10);
+		if (Menus.FoundOpponent == false && Menu.Get("Match").activeInHierarchy) {
+			Menu.Hid("Match");
+			StartCoroutine(Menu.FindMatch(1));
+		}
+	}
 	public virtual void  FlurryStatsGenerate (){
 		Menus.FlurryStats = "Currency," + Saver.GetInt("Currency").ToString() + ",Wins," + Saver.GetInt("totalWins").ToString() + ",Losses," + Saver.GetInt("totalLosses").ToString() + ",Practices," + Saver.GetInt("totalPractices").ToString();
 	}
