@@ -13,7 +13,8 @@ public static class Scene
 	public const float Step = 1 / 30f;
 
 	// The screens, each an object whose children are its buttons and texts.
-	static readonly string[] Screens = { "Main", "Ticker", "Play", "Match", "Playoffs", "PlayoffsNonChampionship", "PlayoffsChampionship", "SeasonN", "SeasonR", "SeasonP", "Categories", "Equipment", "Accolades", "Achievements", "Store", "Friend", "More", "GameOver", "GameOverShare", "Score", "Pause", "Popup" };
+	static readonly string[] Screens = { "Main", "Ticker", "Play", "Match", "Playoffs", "SeasonN", "SeasonR", "SeasonP", "Categories", "Equipment", "Accolades", "Achievements", "Store", "Friend", "More", "GameOver", "Score", "Pause", "Popup" };
+	static readonly string[] Parts = { "PlayoffsNonChampionship", "PlayoffsChampionship", "GameOverShare" };
 	static readonly string[] Buttons = { "PopupExit", "PopupTwo1", "PopupTwo2", "MainPlay", "MainEquipment", "MainTrophies", "MainGames", "PlayExhibition", "PlaySeason", "PlayPlayoffs", "PlayoffsPlay", "MatchQuick", "MatchInvite", "SeasonRPlay", "SeasonRArrow", "SeasonRNew", "SeasonPPlay", "GameOverQuit", "GameOverContinue", "GameOverVideo", "GameOverRematch", "GameOverShareTwitter", "GameOverShareFacebook", "EquipmentArrowLeft", "EquipmentArrowRight", "EquipmentUnlock", "Categories0", "Categories1", "AccoladesAchievements", "AccoladesLeaderboards", "TickerGetMore", "TickerFriend", "AchievementsArrowLeft", "AchievementsArrowRight", "StorePrize", "StoreOverlay0", "StoreOverlay1", "StoreOverlay2", "StoreOverlay3", "StoreProPack", "StoreDoubler", "StoreRestore", "Pause" };
 	static readonly string[] Textures = { "MainMoreBadge", "TickerLevelFill", "GameOverLevelFill", "GameOverVictory", "GameOverDefeat", "ResultGoal", "ResultMiss", "ResultSave" };
 	static readonly string[] Texts = { "PopupTitle", "PopupBody", "PopupTwo1Text", "PopupTwo2Text", "FriendMyBoxCode", "GameOverRematchText", "GameOverQuitText", "GameOverNames", "GameOverScores", "GameOverSpeech", "GameOverLevel", "GameOverStatValues", "GameOverStatExplanation", "GameOverCoinValues", "GameOverCoinFinal", "SeasonPRound", "SeasonPPrizeAmount", "PlayoffsNamesChamp1", "PlayoffsNamesChamp2" };
@@ -37,7 +38,7 @@ public static class Scene
 		Sports Sport = Camera.AddComponent<Sports>();
 		Game Game = Camera.AddComponent<Game>();
 
-		foreach (string Name in Screens) Make(Name);
+		foreach (string Name in Screens.Concat(Parts)) Make(Name);
 		foreach (string Name in Buttons) Button(Name);
 		foreach (string Name in Textures) Make(Name).AddComponent<GUITexture>().texture = (Texture)Resources.Load(Name);
 		foreach (string Name in Texts) Make(Name).AddComponent<GUIText>();
@@ -90,8 +91,8 @@ public static class Scene
 		if (Objects.TryGetValue(Name, out GameObject Found)) return Found;
 		GameObject Made = new GameObject(Name);
 		Objects[Name] = Made;
-		// An object's screen is the longest screen name that begins its name.
-		string Screen = Screens.Where(s => s != Name && (Name.StartsWith(s) || Name.Replace("Achievments", "Achievements").StartsWith(s))).OrderByDescending(s => s.Length).FirstOrDefault();
+		// An object's screen is the longest screen name that begins its name; screens have none.
+		string Screen = Screens.Contains(Name) ? null : Screens.Concat(Parts).Where(s => s != Name && Name.Replace("Achievments", "Achievements").StartsWith(s)).OrderByDescending(s => s.Length).FirstOrDefault();
 		if (Name.StartsWith("PlayoffsNames")) Screen = Name.StartsWith("PlayoffsNamesChamp") ? "PlayoffsChampionship" : "PlayoffsNonChampionship";
 		if (Screen != null) Made.transform.parent = Make(Screen).transform;
 		// Screens start hidden; the game shows them.
