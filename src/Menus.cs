@@ -306,8 +306,9 @@ public class Menus : MonoBehaviour
 	// // // // // // // // // // // //
 
 	/// <summary>
-	/// A rival from the stock becomes the sim: its recording is replayed, and this player takes the
-	/// side opposite the one it took in its first round.
+	/// A live opponent through Game Center where there is one; otherwise a rival from the stock
+	/// becomes the sim: its recording is replayed, and this player takes the side opposite the one
+	/// it took in its first round.
 	/// </summary>
 	public IEnumerator FindMatch(int Mode)
 	{
@@ -317,8 +318,8 @@ public class Menus : MonoBehaviour
 			yield break;
 		}
 		FoundOpponent = false;
-		// From the Match screen, Game Center looks for a live opponent first.
-		if (RealtimeMultiplayer() && Get("Match").activeInHierarchy)
+		// Game Center looks for a live opponent first; asked again while it looks, a rival is taken.
+		if (RealtimeMultiplayer() && !GameCenter.Searching)
 		{
 			GameCenter.Search();
 			yield break;
