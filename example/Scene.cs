@@ -151,11 +151,11 @@ public static class Scene
 	static readonly Stopwatch Clock = Stopwatch.StartNew();
 	static double Played;
 
-	/// <summary>One frame; while Game Center has a live match on, frames keep pace with the clock, as on the phone.</summary>
+	/// <summary>One frame. On the iPhone, where Game Center joins live matches, frames keep pace with the clock as on the phone.</summary>
 	static void Frame()
 	{
 		Application.RunFrame(Step);
-		if (GameCenter.Peer == null && !GameCenter.Searching) Played = Clock.Elapsed.TotalSeconds;
+		if (Application.platform != RuntimePlatform.IPhonePlayer) Played = Clock.Elapsed.TotalSeconds;
 		else if ((Played += Step) > Clock.Elapsed.TotalSeconds) Thread.Sleep((int)((Played - Clock.Elapsed.TotalSeconds) * 1000));
 	}
 
@@ -233,8 +233,9 @@ public static class Scene
 		}
 		// The rink, which a renderer would draw: whose turn it is and where the pucks are.
 		Game Shown = Camera.main.GetComponent<Game>();
-		if (Menus.GameMode != 0 && Camera.main.transform.position.z > 29) Lines.Add("VIEW you keep goal: their puck at " + Shown.BallOpp.transform.position + ", your glove at " + Shown.Glove.transform.position);
-		else if (Menus.GameMode != 0) Lines.Add("VIEW you shoot: your puck at " + Shown.Ball.transform.position + ", the net at z 29, their glove at " + Shown.Glove.transform.position);
+		if (Menus.GameMode == 0 || Menus.GameEnded) { }
+		else if (Camera.main.transform.position.z > 29) Lines.Add("VIEW you keep goal: their puck at " + Shown.BallOpp.transform.position + ", your glove at " + Shown.Glove.transform.position);
+		else Lines.Add("VIEW you shoot: your puck at " + Shown.Ball.transform.position + ", the net at z 29, their glove at " + Shown.Glove.transform.position);
 		foreach (string Name in new[] { "ResultGoal", "ResultSave", "ResultMiss" })
 			if (Game.Menu.Get(Name).activeInHierarchy) Lines.Add("RESULT " + Name.Substring(6).ToLower());
 		return string.Join("\n", Lines);
