@@ -4,7 +4,8 @@
 //   hold X Y SECONDS         the goalie's glove: a finger held at screen pixel X, Y
 //   tilt X                   tilt the phone (-1 to 1; steers the skater)
 //   wait SECONDS             let the game run
-//   show                     print each shown text and button, and the open popup
+//   show                     print each shown text and button, the open popup and the rink
+//   quit                     save and stop (the end of the input does the same)
 // The saved state is kept in the folder GAME_DATA names (./data when unset).
 using System;
 using System.Globalization;
