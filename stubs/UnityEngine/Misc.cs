@@ -27,7 +27,6 @@ namespace UnityEngine
 		public static Touch GetTouch(int i) => touches[i];
 		public static Vector3 mousePosition => touches.Length > 0 ? (Vector3)touches[0].position : Vector3.zero;
 		public static bool GetKeyDown(string key) => keysDown.Contains(key);
-		public static bool GetKey(string key) => keysDown.Contains(key);
 	}
 
 	public static class Screen
@@ -119,7 +118,6 @@ namespace UnityEngine
 		public bool emit = true;
 		public int Emitted; // stand-in member: emissions counted
 		public void Emit() => Emitted++;
-		public void Emit(int count) => Emitted += count;
 	}
 
 	public class ParticleAnimator : Component
@@ -155,9 +153,6 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static bool isDebugBuild => false;
-		public static void Log(object message) => Console.WriteLine(message);
-		public static void LogWarning(object message) => Console.WriteLine(message);
-		public static void LogError(object message) => Console.Error.WriteLine(message);
 	}
 
 	public class AudioClip : Object

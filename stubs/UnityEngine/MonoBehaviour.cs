@@ -191,7 +191,5 @@ namespace UnityEngine
 		public static bool isEditor => false;
 		public static RuntimePlatform platform =>
 			Enum.TryParse(Environment.GetEnvironmentVariable("UNITY_PLATFORM"), true, out RuntimePlatform p) ? p : RuntimePlatform.Android;
-		public static void OpenURL(string url) => Console.WriteLine("OpenURL: " + url);
-		public static void Quit() => Console.WriteLine("Application.Quit");
 	}
 }

@@ -59,13 +59,6 @@ namespace UnityEngine
 		public T GetComponent<T>() where T : class => GetComponent(typeof(T)) as T;
 		public Component GetComponent(Type type) => components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c));
 		public T[] GetComponents<T>() where T : class => components.Where(c => !c.destroyed).OfType<T>().ToArray();
-		public T GetComponentInChildren<T>() where T : class
-		{
-			var c = GetComponent<T>();
-			if (c != null) return c;
-			foreach (Transform ch in transform) if ((c = ch.gameObject.GetComponentInChildren<T>()) != null) return c;
-			return null;
-		}
 
 		public static GameObject Find(string name) => all.FirstOrDefault(g => g.name == name && g.activeInHierarchy);
 		public static GameObject FindWithTag(string tag) => all.FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
@@ -96,7 +89,6 @@ namespace UnityEngine
 		public string tag { get => gameObject.tag; set => gameObject.tag = value; }
 		public T GetComponent<T>() where T : class => gameObject.GetComponent<T>();
 		public Component GetComponent(Type type) => gameObject.GetComponent(type);
-		public T GetComponentInChildren<T>() where T : class => gameObject.GetComponentInChildren<T>();
 		public void SendMessage(string method, object arg = null) => gameObject.SendMessage(method, arg);
 		internal override void OnDestroyed()
 		{
@@ -168,7 +160,6 @@ namespace UnityEngine
 
 		public void Rotate(Vector3 eulers) => rotation = rotation * Quaternion.Euler(eulers);
 		public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
-		public void Translate(Vector3 d) => position += rotation * d;
 		public void LookAt(Vector3 worldPosition) => rotation = Quaternion.LookRotation(worldPosition - position);
 		public void LookAt(Transform target) => LookAt(target.position);
 

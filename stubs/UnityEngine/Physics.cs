@@ -10,7 +10,6 @@ namespace UnityEngine
 		public Vector3 velocity, angularVelocity;
 		public bool isKinematic;
 		public bool useGravity = true;
-		public float mass = 1;
 		public Vector3 position { get => transform.position; set => transform.position = value; }
 		public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
 	}
@@ -19,7 +18,6 @@ namespace UnityEngine
 	{
 		public bool enabled = true;
 		public bool isTrigger;
-		public Rigidbody attachedRigidbody => GetComponent<Rigidbody>();
 	}
 
 	public class BoxCollider : Collider
@@ -172,7 +170,7 @@ namespace UnityEngine
 
 	public class Camera : Behaviour
 	{
-		public float fieldOfView = 60, nearClipPlane = 0.3f, farClipPlane = 1000;
+		public float fieldOfView = 60, nearClipPlane = 0.3f;
 		public float aspect => (float)Screen.width / Screen.height;
 		public static Camera main
 		{
