@@ -433,6 +433,7 @@ public partial class Game : MonoBehaviour
 
         DirectionalLight.transform.eulerAngles = new Vector3((float)50, (float)330, (float)0);
         Menu.RestartMenus();
+        StopCoroutine("GameOver");
         Menu.Sho("Main");
         Menu.Sho("Ticker");
         ResetVariables();

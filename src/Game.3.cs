@@ -112,7 +112,7 @@ public partial class Game : MonoBehaviour {
 		// match, a tie continues into overtime.
 		if (CurrentRound >= 7 && CurrentRound % 2 == 1) {
 			if (YourScore != OppScore) {
-				StartCoroutine(GameOver());
+				StartCoroutine("GameOver");
 				yield break;
 			}
 			KickSource.PlayOneShot(Gong);

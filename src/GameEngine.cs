@@ -5,13 +5,15 @@ public partial class Game : MonoBehaviour {
 	/// <summary>
 	/// Shows the end-of-match screen, then settles the result: XP, coins, achievements and season
 	/// or playoff progress. It never finishes; after setup it loops once per frame to watch the
-	/// share buttons, so it keeps running until something stops it from outside.
+	/// share buttons, so it keeps running until SetupGame stops it when the next match or the menu
+	/// is loaded.
 	/// </summary>
 	public virtual IEnumerator  GameOver (){
 		Menu.Hid("ALL");
 		Menu.Hid("Main");
 		Menu.Hid("Ticker");
 		Menu.Sho("GameOver");
+		Menu.Sho("GameOverShare");
 		Menus.GameEnded = true;
 		OfferVideoGold = false;
 		if (CurrentRound <= 15) {
@@ -196,7 +198,7 @@ public partial class Game : MonoBehaviour {
 		Menu.Get("GameOverCoinValues").GetComponent<GUIText>().text = CoinsVictory.ToString()  + "\n" +
 		CoinsWinStreak.ToString() + "\n" +
 		"5" + "\n";
-		StartCoroutine(GameOverCoinCount(CoinsVictory + CoinsWinStreak + 5));
+		StartCoroutine("GameOverCoinCount", CoinsVictory + CoinsWinStreak + 5);
 		var HasShared = false;
 		// Each share can grant its 100 XP only once per game-over screen, because HasShared is a
 		// local flag that is never reset.
@@ -313,6 +315,8 @@ public partial class Game : MonoBehaviour {
 		TutorialPreventKick = false;
 		ConsecutiveMakesYou = 0;
 		ConsecutiveMakesOpp = 0;
+		Fire(YourFire, false);
+		Fire(OppFire, false);
 		Makes = 0;
 		Misses = 0;
 		SkatingSpeed = 0;

@@ -38,12 +38,14 @@ public class MatchTests
 		Assert.Equal(new[] { "goal", "goal", "goal", "goal", "fire", "save", "no fire" }, Seen);
 		Assert.Equal("Rival\nPlayer", Play.Text("GameOverNames"));
 		Assert.Equal("5\n4", Play.Text("GameOverScores"));
+		Assert.True(Game.OppFire.activeSelf, "the rival's five goals in a row lit its fire");
 
-		// The rival takes a rematch.
+		// The rival takes a rematch, which starts with no fire lit.
 		Scene.Wait(1.5f);
 		Play.Tap("GameOverRematch");
 		Assert.True(Scene.WaitFor(() => !Play.Shown("GameOver") && Play.Shown("Score"), 5));
 		Assert.True(Menus.IsRematch);
+		Assert.False(Game.OppFire.activeSelf);
 
 		// The match's own recording went to the server, and comes back as a rival that shoots
 		// first, as this player did, with this player's first shot.
@@ -100,7 +102,7 @@ public class MatchTests
 	}
 
 	[Fact]
-	public void AWonMatchOffersTheVideoAndAShareBonusOnce()
+	public void AWonMatchOffersTheVideoAndAShareBonusOncePerGameOver()
 	{
 		Game Game = Play.Start();
 		Play.Rival("Ann", Play.FarGlove, Play.Scoring);
@@ -111,11 +113,23 @@ public class MatchTests
 		int Coins = Play.Coins;
 		Play.Tap("GameOverVideo");
 		Assert.Equal(Coins + 17, Play.Coins);
-		int XP = Saver.GetInt("XP");
-		Play.Tap("GameOverShareTwitter");
-		Assert.Equal(XP + 100, Saver.GetInt("XP"));
-		Assert.False(Play.Shown("GameOverShareFacebook"));
-		Assert.StartsWith("twitter: I beat Ann in Hockey Shootout", Sharing.Posts.Last());
+		// The coin count, which was still running, stays on the saved total.
+		Scene.Wait(3);
+		Assert.Equal(Play.Coins.ToString(), Play.Text("GameOverCoinFinal"));
+
+		// Each later game-over screen offers sharing, and one share posts once for 100 XP.
+		for (int Match = 2; Match <= 3; Match++)
+		{
+			Play.Tap("GameOverQuit", "PlayExhibition");
+			Assert.True(Scene.WaitFor(() => Menus.GameMode == 1, 5));
+			Play.Finish(Game, true);
+			int XP = Saver.GetInt("XP"), Posts = Sharing.Posts.Count;
+			Play.Tap("GameOverShareTwitter");
+			Assert.Equal(XP + 100, Saver.GetInt("XP"));
+			Assert.Equal(Posts + 1, Sharing.Posts.Count);
+			Assert.StartsWith("twitter: I beat " + Menus.OpponentName + " in Hockey Shootout", Sharing.Posts.Last());
+			Assert.False(Play.Shown("GameOverShareFacebook"));
+		}
 	}
 
 	[Fact]
