@@ -94,6 +94,7 @@ public static class Scene
 		// An object's screen is the longest screen name that begins its name; screens have none.
 		string Screen = Screens.Contains(Name) ? null : Screens.Concat(Parts).Where(s => s != Name && Name.Replace("Achievments", "Achievements").StartsWith(s)).OrderByDescending(s => s.Length).FirstOrDefault();
 		if (Name.StartsWith("PlayoffsNames")) Screen = Name.StartsWith("PlayoffsNamesChamp") ? "PlayoffsChampionship" : "PlayoffsNonChampionship";
+		if (Name.StartsWith("NameFont")) Screen = "Score";
 		if (Screen != null) Made.transform.parent = Make(Screen).transform;
 		// Screens start hidden; the game shows them.
 		if (Screens.Contains(Name) && Name != "Main" && Name != "Ticker") Made.SetActive(false);
