@@ -354,8 +354,9 @@ public partial class Game : MonoBehaviour
 
     /// <summary>
     /// Same as DetectResult for the opponent's shot. The opponent's score and result text are only
-    /// applied locally in simulated or negative-mode games. In other games the score is expected
-    /// from the remote side.
+    /// applied locally in simulated or negative-mode games, or once the computer has taken over
+    /// from an opponent who quit in overtime. In other games the score is expected from the remote
+    /// side.
     /// </summary>
     public virtual IEnumerator DetectResultOpp()
     {
@@ -372,7 +373,7 @@ public partial class Game : MonoBehaviour
                         MadeIt = true;
                         KickSource.PlayOneShot(CrowdBoo, 0.7f);
                         KickSource.PlayOneShot(Horn, 0.3f);
-                        if (Menus.GameMode < 0 || Menus.IsSim)
+                        if (Menus.GameMode < 0 || Menus.IsSim || IsOTQuit)
                         {
                             OpponentScore("1");
                             ShowResult(2);
@@ -396,11 +397,11 @@ public partial class Game : MonoBehaviour
             HUDResultOpp[TheInt].texture = HUDX;
             if (!HitGlove)
             {
-                if (Menus.GameMode < 0 || Menus.IsSim) ShowResult(0);
+                if (Menus.GameMode < 0 || Menus.IsSim || IsOTQuit) ShowResult(0);
             }
             else
             {
-                if (Menus.GameMode < 0 || Menus.IsSim) ShowResult(1);
+                if (Menus.GameMode < 0 || Menus.IsSim || IsOTQuit) ShowResult(1);
                 Handheld.Vibrate();
             }
         }

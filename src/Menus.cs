@@ -318,6 +318,7 @@ public class Menus : MonoBehaviour
 			yield break;
 		}
 		FoundOpponent = false;
+		Inviting = false;
 		// Game Center looks for a live opponent first; asked again while it looks, a rival is taken.
 		if (RealtimeMultiplayer() && !GameCenter.Searching)
 		{

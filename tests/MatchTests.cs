@@ -136,7 +136,7 @@ public class MatchTests
 	public void AQuickMatchWithNobodyOnlineFallsBackToARecordedRival()
 	{
 		Environment.SetEnvironmentVariable("UNITY_PLATFORM", "IPhonePlayer");
-		Environment.SetEnvironmentVariable("GAME_RELAY_PORT", FreePort());
+		Environment.SetEnvironmentVariable("GAME_RELAY_PORT", RelayPort);
 		try
 		{
 			Game Game = Play.Start();
@@ -152,6 +152,46 @@ public class MatchTests
 		finally
 		{
 			Environment.SetEnvironmentVariable("UNITY_PLATFORM", null);
+		}
+	}
+
+	[Fact]
+	public void AnOpponentWhoQuitsInOvertimeLeavesTheMatchToTheComputerWhoseGoalsCount()
+	{
+		Environment.SetEnvironmentVariable("UNITY_PLATFORM", "IPhonePlayer");
+		Environment.SetEnvironmentVariable("GAME_RELAY_PORT", RelayPort);
+		Environment.SetEnvironmentVariable("GAME_FRIEND", "Nobody");
+		try
+		{
+			Game Game = Play.Start();
+			// An invite that finds nobody does not make the next quick match a friend match.
+			Play.Tap("MainPlay", "PlayExhibition", "MatchInvite");
+			// Bob looks for a match on the relay and answers with his equipment once it is found.
+			using var Bob = new TcpClient { ReceiveTimeout = 10000 };
+			Bob.Connect(IPAddress.Loopback, int.Parse(RelayPort));
+			var Writer = new StreamWriter(Bob.GetStream()) { AutoFlush = true, NewLine = "\n" };
+			var Reader = new StreamReader(Bob.GetStream());
+			Writer.WriteLine("hello\tBob\nsearch");
+			Play.Tap("MatchQuick");
+			while (!Reader.ReadLine().StartsWith("match")) { }
+			Writer.WriteLine("send\tCamera\tReceivePrefix\t1,,,0.4,,,1,,,0.4,,,20");
+			Assert.True(Scene.WaitFor(() => Menus.GameMode == 1 && Play.Shown("Score"), 5));
+			Assert.False(Menus.IsSim || Menus.IsFriendMatch);
+
+			// In overtime Bob leaves; this player shoots wide, so only the computer's goals can end it.
+			Game.StartCoroutine("TryOT");
+			Scene.Wait(2);
+			Bob.Close();
+			Assert.True(Scene.WaitFor(() => GameCenter.Peer == null, 5));
+			Environment.SetEnvironmentVariable("UNITY_PLATFORM", null);
+			Play.Match(Game, Seconds: 600, DX: 400);
+			Assert.True(Play.Shown("GameOverDefeat"));
+			Assert.EndsWith("\n0", Play.Text("GameOverScores"));
+		}
+		finally
+		{
+			Environment.SetEnvironmentVariable("UNITY_PLATFORM", null);
+			Environment.SetEnvironmentVariable("GAME_FRIEND", null);
 		}
 	}
 
@@ -176,6 +216,9 @@ public class MatchTests
 		Assert.Contains("GameOverScores: " + Scores[1] + " | " + Scores[0], Bob);
 		Assert.NotEqual(Scores[0], Scores[1]);
 	}
+
+	// Game Center stays connected to the relay it first found, so the tests in this process share one.
+	static readonly string RelayPort = FreePort();
 
 	static string FreePort()
 	{

@@ -74,10 +74,11 @@ public static class Play
 	public static void Rival(string Name, params string[] Rounds) => GameServer.Report(Name, "1,,,0.4,,,1,,,0.4,,,20", string.Join("`", Rounds));
 
 	/// <summary>
-	/// Plays until the game is over: each shooting round it swipes straight up once the puck is
-	/// past centre ice, and keeps goal with the glove where it is. Calls Each once a tenth of a second.
+	/// Plays until the game is over: each shooting round it swipes up, and DX pixels to the side,
+	/// once the puck is past centre ice, and keeps goal with the glove where it is. Calls Each once a
+	/// tenth of a second.
 	/// </summary>
-	public static void Match(Game Game, Action Each = null, float Seconds = 200)
+	public static void Match(Game Game, Action Each = null, float Seconds = 200, float DX = 0)
 	{
 		bool Shot = false;
 		for (float t = 0; t < Seconds && !Shown("GameOver"); t += 0.1f)
@@ -86,7 +87,7 @@ public static class Play
 			if (Z < -15) Shot = false;
 			if (Z > 0 && Z < 29 && !Shot)
 			{
-				Scene.Swipe(0, 450, 0.15f);
+				Scene.Swipe(DX, 450, 0.15f);
 				Shot = true;
 			}
 			Scene.Wait(0.1f);
