@@ -87,7 +87,7 @@ public partial class Game : MonoBehaviour {
 	/// matches switch immediately.
 	/// </summary>
 	public IEnumerator Switching(bool Side) {
-		if (!IsSingle && !Menus.IsSim) while (!OppSwitchTrigger) yield return null;
+		if (!IsSingle && !Menus.IsSim) while (!OppSwitchTrigger && !IsSingle) yield return null;
 
 		// Cleared before switching so the next round waits for a fresh signal instead of reusing
 		// this one.

@@ -173,14 +173,19 @@ public class MatchTests
 			var Reader = new StreamReader(Bob.GetStream());
 			Writer.WriteLine("hello\tBob\nsearch");
 			Play.Tap("MatchQuick");
-			while (!Reader.ReadLine().StartsWith("match")) { }
+			string Found;
+			while (!(Found = Reader.ReadLine()).StartsWith("match")) { }
 			Writer.WriteLine("send\tCamera\tReceivePrefix\t1,,,0.4,,,1,,,0.4,,,20");
 			Assert.True(Scene.WaitFor(() => Menus.GameMode == 1 && Play.Shown("Score"), 5));
 			Assert.False(Menus.IsSim || Menus.IsFriendMatch);
 
-			// In overtime Bob leaves; this player shoots wide, so only the computer's goals can end it.
+			// In overtime Bob shoots wide if he shoots first, then leaves while this player waits for
+			// his switch after a shot; this player shoots wide, so only the computer's goals can end it.
 			Game.StartCoroutine("TryOT");
-			Scene.Wait(2);
+			if (Found.Contains("\t-")) Writer.WriteLine("send\tCamera\tReceiveKickOpp\t20,16\nsend\tCamera\tReceiveSwitch\t1");
+			Assert.True(Scene.WaitFor(() => Game.transform.position.z < -15, 15) && Scene.WaitFor(() => Game.transform.position.z is > 0 and < 29, 15));
+			Scene.Swipe(400, 450, 0.15f);
+			Scene.Wait(5);
 			Bob.Close();
 			Assert.True(Scene.WaitFor(() => GameCenter.Peer == null, 5));
 			Environment.SetEnvironmentVariable("UNITY_PLATFORM", null);
