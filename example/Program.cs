@@ -11,8 +11,6 @@ using System;
 using System.Globalization;
 using UnityEngine;
 
-CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
-CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 Scene.Build();
 Scene.Wait(2);
 Console.WriteLine("Started. Screen " + Screen.width + "x" + Screen.height + ".");

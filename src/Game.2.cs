@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using Boo.Lang.Runtime;
 using UnityEngine;
 using UnityScript.Lang;
@@ -221,9 +222,9 @@ public partial class Game : MonoBehaviour
         Power = new Vector3(Mathf.Sin(transform.eulerAngles.y * 0.017453292f) * Power.y + Mathf.Cos(transform.eulerAngles.y * 0.017453292f) * Power.x, -Mathf.Sin(transform.eulerAngles.y * 0.017453292f) * Power.x + Mathf.Cos(transform.eulerAngles.y * 0.017453292f) * Power.y);
         // The opponent gets the already rotated world velocity as "x,y", and KickOpp uses it
         // without changes.
-        Menus.GameCenterSend("Camera", "ReceiveKickOpp", RuntimeServices.op_Addition(RuntimeServices.op_Addition(Power.x.ToString(), ","), Power.y.ToString()), true);
+        Menus.GameCenterSend("Camera", "ReceiveKickOpp", RuntimeServices.op_Addition(RuntimeServices.op_Addition(Power.x.ToString(CultureInfo.InvariantCulture), ","), Power.y.ToString(CultureInfo.InvariantCulture)), true);
         StopCoroutine("SendBallPosition");
-        Menus.AppendMatchAction(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(",,", Power.x.ToString()), ","), Power.y.ToString()));
+        Menus.AppendMatchAction(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(",,", Power.x.ToString(CultureInfo.InvariantCulture)), ","), Power.y.ToString(CultureInfo.InvariantCulture)));
         // Lift only begins above 12.5 forward speed. For example, 20 forward gives (20 − 12.5) ×
         // 0.54 = 4.05 upward.
         Ball.GetComponent<Rigidbody>().velocity = new Vector3(Power.x, Mathf.Clamp(Power.y - 12.5f, (float)0, (float)999) * 0.54f, Power.y);
@@ -243,8 +244,8 @@ public partial class Game : MonoBehaviour
         // The message is expected to hold at least two comma-separated floats. A shorter or
         // non-numeric message throws here.
         string[] AllData = message.Split(new char[] { ","[0] });
-        float kickX = float.Parse(AllData[0]);
-        Vector3 SwipeDirectionOpp = new Vector3(kickX, float.Parse(AllData[1]));
+        float kickX = float.Parse(AllData[0], CultureInfo.InvariantCulture);
+        Vector3 SwipeDirectionOpp = new Vector3(kickX, float.Parse(AllData[1], CultureInfo.InvariantCulture));
         while (CantKick || !IsGoalie) yield return new WaitForSeconds((float)1);
         CantKick = true;
         OppTrail.time = 0.5f;
@@ -284,7 +285,7 @@ public partial class Game : MonoBehaviour
         kick.x = UnityEngine.Random.Range(-4f, 4f) / (1f + OppDifficulty * 0.5f);
         kick.y = UnityEngine.Random.Range(15f, 30f - OppDifficulty * 2f);
         kick = new Vector2(Mathf.Sin(angle * 0.017453292f) * kick.y + Mathf.Cos(angle * 0.017453292f) * kick.x, -Mathf.Sin(angle * 0.017453292f) * kick.x + Mathf.Cos(angle * 0.017453292f) * kick.y);
-        StartCoroutine(KickOpp(RuntimeServices.op_Addition(RuntimeServices.op_Addition(kick.x.ToString(), ","), kick.y.ToString())));
+        StartCoroutine(KickOpp(RuntimeServices.op_Addition(RuntimeServices.op_Addition(kick.x.ToString(CultureInfo.InvariantCulture), ","), kick.y.ToString(CultureInfo.InvariantCulture))));
     }
 
     /// <summary>

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 
 using System;
+using System.Globalization;
 
 public partial class Game : MonoBehaviour {
 
@@ -403,12 +404,12 @@ public partial class Game : MonoBehaviour {
 			string SendString;
 			// Records x to one decimal, but drops the decimal when it is whole: 2.0 is written
 			// "2", 2.3 stays "2.3".
-			SendString = (Mathf.Round(Ball.transform.position.x * 10.0f) / 10.0f).ToString("F1");
-			if (Mathf.Round(Ball.transform.position.x * 10.0f) / 10.0f == Mathf.Round(Ball.transform.position.x)) SendString = Mathf.Round(Ball.transform.position.x).ToString("F0");
+			SendString = (Mathf.Round(Ball.transform.position.x * 10.0f) / 10.0f).ToString("F1", CultureInfo.InvariantCulture);
+			if (Mathf.Round(Ball.transform.position.x * 10.0f) / 10.0f == Mathf.Round(Ball.transform.position.x)) SendString = Mathf.Round(Ball.transform.position.x).ToString("F0", CultureInfo.InvariantCulture);
 			
 			Menus.AppendMatchAction(",," + SendString);
 			// The network copy sends full precision, unlike the rounded match record.
-			Menus.GameCenterSend("Camera", "ReceiveBallPosition", Ball.transform.position.x.ToString(), true);
+			Menus.GameCenterSend("Camera", "ReceiveBallPosition", Ball.transform.position.x.ToString(CultureInfo.InvariantCulture), true);
 		}
 
 	}
@@ -420,7 +421,7 @@ public partial class Game : MonoBehaviour {
 		while (true) {
 			yield return new WaitForSeconds(0.1f);
 			
-			Menus.GameCenterSend("Camera","ReceiveGlovePosition", GloveTargetPosition.x.ToString() + "," + GloveTargetPosition.y.ToString(), true);
+			Menus.GameCenterSend("Camera","ReceiveGlovePosition", GloveTargetPosition.x.ToString(CultureInfo.InvariantCulture) + "," + GloveTargetPosition.y.ToString(CultureInfo.InvariantCulture), true);
 			
 			// The first report after the kick and the first after the result are marked with "k";
 			// all others are prefixed ",,".
@@ -447,7 +448,7 @@ public partial class Game : MonoBehaviour {
 	public void ReceiveBallPosition (string message) {
 		// Ignored unless this side is keeping goal, since only the goalie tracks the shooter's
 		// puck.
-		if (IsGoalie == true) BallTargetPosition = float.Parse(message);
+		if (IsGoalie == true) BallTargetPosition = float.Parse(message, CultureInfo.InvariantCulture);
 	}
 	
 	public void ReceiveGlovePosition (string message) {
@@ -457,8 +458,8 @@ public partial class Game : MonoBehaviour {
 			
 			// Received glove positions are clamped to the net area; the lower bound rises with
 			// glove scale so a large glove stays above the ice.
-			float X = Mathf.Clamp(float.Parse(Parts[0]), -1.48f, 1.48f);
-			float Y = Mathf.Clamp(float.Parse(Parts[1]), -0.87f + Glove.transform.localScale.y/1.0f + 0.3f * Glove.transform.localScale.y, 0.81f);
+			float X = Mathf.Clamp(float.Parse(Parts[0], CultureInfo.InvariantCulture), -1.48f, 1.48f);
+			float Y = Mathf.Clamp(float.Parse(Parts[1], CultureInfo.InvariantCulture), -0.87f + Glove.transform.localScale.y/1.0f + 0.3f * Glove.transform.localScale.y, 0.81f);
 			
 			GloveTargetPosition = new Vector2(X, Y);
 		}

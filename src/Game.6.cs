@@ -4,6 +4,7 @@ using System;
 
 
 using System.Text.RegularExpressions;
+using System.Globalization;
 
 using UnityEngine.Purchasing;
 
@@ -168,20 +169,20 @@ public partial class Game	// : MonoBehaviour
 						if (kickedIndex < kickedActions.Length - 1) {
 							// Kicked-phase entries are offsets from the live puck, so the recorded
 							// save follows wherever this player's shot actually goes.
-							ReceiveGlovePosition((float.Parse(offset[0]) + Ball.transform.position.x) + "," + (float.Parse(offset[1]) + Ball.transform.position.y));
-							lastOffset = new Vector2(float.Parse(offset[0]), float.Parse(offset[1]));
+							ReceiveGlovePosition((float.Parse(offset[0], CultureInfo.InvariantCulture) + Ball.transform.position.x).ToString(CultureInfo.InvariantCulture) + "," + (float.Parse(offset[1], CultureInfo.InvariantCulture) + Ball.transform.position.y).ToString(CultureInfo.InvariantCulture));
+							lastOffset = new Vector2(float.Parse(offset[0], CultureInfo.InvariantCulture), float.Parse(offset[1], CultureInfo.InvariantCulture));
 							kickedIndex++;
 						}
 						else {
 							// Once the recorded offsets run out, the last offset eases toward
 							// zero, so the glove drifts onto the puck instead of freezing.
 							lastOffset = Vector2.Lerp(lastOffset, Vector2.zero, Time.deltaTime * 4f);
-							ReceiveGlovePosition((lastOffset.x + Ball.transform.position.x) + "," + (lastOffset.y + Ball.transform.position.y));
+							ReceiveGlovePosition((lastOffset.x + Ball.transform.position.x).ToString(CultureInfo.InvariantCulture) + "," + (lastOffset.y + Ball.transform.position.y).ToString(CultureInfo.InvariantCulture));
 						}
 					}
 					else {
 						var offset = Regex.Split(resultActions[resultIndex], ",");
-						ReceiveGlovePosition((float.Parse(offset[0]) + Ball.transform.position.x) + "," + (float.Parse(offset[1]) + Ball.transform.position.y));
+						ReceiveGlovePosition((float.Parse(offset[0], CultureInfo.InvariantCulture) + Ball.transform.position.x).ToString(CultureInfo.InvariantCulture) + "," + (float.Parse(offset[1], CultureInfo.InvariantCulture) + Ball.transform.position.y).ToString(CultureInfo.InvariantCulture));
 						// resultIndex stops at the last entry, and the final result offset is held
 						// for the rest of the round.
 						if (resultIndex < resultActions.Length - 1) resultIndex++;

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Globalization;
 
 public partial class Game : MonoBehaviour {
 	/// <summary>
@@ -352,18 +353,18 @@ public partial class Game : MonoBehaviour {
 		if (Application.platform == RuntimePlatform.IPhonePlayer) {
 			// The ",,," separators must match how the opponent side splits this string back into
 			// the five fields that MatchPrefixOpponent reads.
-			Menus.MatchPrefix = Stick[0] + ",,," + YourStickAgility + ",,," + Stick[1] + ",,," + YourGloveReach + ",,," + PopularityiOS();
+			Menus.MatchPrefix = Stick[0] + ",,," + YourStickAgility.ToString(CultureInfo.InvariantCulture) + ",,," + Stick[1] + ",,," + YourGloveReach.ToString(CultureInfo.InvariantCulture) + ",,," + PopularityiOS();
 		} else {
-			Menus.MatchPrefix = Stick[0] + ",,," + YourStickAgility + ",,," + Stick[1] + ",,," + YourGloveReach + ",,," + Saver.GetInt("Popularity");
+			Menus.MatchPrefix = Stick[0] + ",,," + YourStickAgility.ToString(CultureInfo.InvariantCulture) + ",,," + Stick[1] + ",,," + YourGloveReach.ToString(CultureInfo.InvariantCulture) + ",,," + Saver.GetInt("Popularity");
 		}
 	}
 	public virtual void  MatchPrefixOpponent ( UnityScript.Lang.Array OpponentPrefix  ){
 		// Only game mode 0 takes opponent setup from the prefix.
 		if (Menus.GameMode == 0) {
 			ChooseStick(false, int.Parse(OpponentPrefix[0].ToString()));
-			OppStickAgility = float.Parse(OpponentPrefix[1].ToString());
+			OppStickAgility = float.Parse(OpponentPrefix[1].ToString(), CultureInfo.InvariantCulture);
 			ChooseGlove(false, int.Parse(OpponentPrefix[2].ToString()));
-			OppGloveReach = float.Parse(OpponentPrefix[3].ToString());
+			OppGloveReach = float.Parse(OpponentPrefix[3].ToString(), CultureInfo.InvariantCulture);
 			OpponentPopularity = int.Parse(OpponentPrefix[4].ToString());
 			SetNames(Menus.PlayerName + "," + Menus.OpponentName);
 		}

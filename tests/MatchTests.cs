@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -13,55 +14,66 @@ public class MatchTests
 	[Fact]
 	public void ARecordedRivalIsPlayedToTheEndAndItsShotsAndSavesCount()
 	{
-		Game Game = Play.Start();
-		// The rival keeps goal first with its glove far away, so this player shoots first and
-		// scores; it scores each of its own shots; its ninth round tracks the puck.
-		Play.Rival("Rival", Play.FarGlove, Play.Scoring, Play.FarGlove, Play.Scoring, Play.FarGlove, Play.Scoring, Play.FarGlove, Play.Scoring, Play.TrackingGlove, Play.Scoring);
-		Play.Tap("MainPlay", "PlayExhibition");
-		Assert.True(Scene.WaitFor(() => Menus.GameMode == 1, 5));
-		Assert.True(Menus.IsSim);
-		Assert.Equal("Rival", Menus.OpponentName);
-		Scene.Wait(1.5f);
-		Assert.True(Game.transform.position.z < 29, "this player shoots first");
-
-		// What happens to this player's shots, and the hot streak's fire.
-		var Seen = new List<string>();
-		bool Fire = false;
-		string Banner = null;
-		Play.Match(Game, () =>
+		// On a phone whose numbers are written with a decimal comma, the recordings and the shots
+		// sent and replayed still read as on any other phone.
+		CultureInfo Before = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try
 		{
-			string Now = new[] { "ResultGoal", "ResultSave", "ResultMiss" }.FirstOrDefault(Play.Shown);
-			if (Now != null && Now != Banner && Game.transform.position.z < 29) Seen.Add(Now.Substring(6).ToLower());
-			Banner = Now;
-			if (Game.YourFire.activeSelf != Fire) Seen.Add((Fire = Game.YourFire.activeSelf) ? "fire" : "no fire");
-		});
-		Assert.Equal(new[] { "goal", "goal", "goal", "goal", "fire", "save", "no fire" }, Seen);
-		Assert.Equal("Rival\nPlayer", Play.Text("GameOverNames"));
-		Assert.Equal("5\n4", Play.Text("GameOverScores"));
-		Assert.True(Game.OppFire.activeSelf, "the rival's five goals in a row lit its fire");
+			Game Game = Play.Start();
+			// The rival keeps goal first with its glove far away, so this player shoots first and
+			// scores; it scores each of its own shots; its ninth round tracks the puck.
+			Play.Rival("Rival", Play.FarGlove, Play.Scoring, Play.FarGlove, Play.Scoring, Play.FarGlove, Play.Scoring, Play.FarGlove, Play.Scoring, Play.TrackingGlove, Play.Scoring);
+			Play.Tap("MainPlay", "PlayExhibition");
+			Assert.True(Scene.WaitFor(() => Menus.GameMode == 1, 5));
+			Assert.True(Menus.IsSim);
+			Assert.Equal("Rival", Menus.OpponentName);
+			Scene.Wait(1.5f);
+			Assert.True(Game.transform.position.z < 29, "this player shoots first");
 
-		// The rival takes a rematch, which starts with no fire lit.
-		Scene.Wait(1.5f);
-		Play.Tap("GameOverRematch");
-		Assert.True(Scene.WaitFor(() => !Play.Shown("GameOver") && Play.Shown("Score"), 5));
-		Assert.True(Menus.IsRematch);
-		Assert.False(Game.OppFire.activeSelf);
+			// What happens to this player's shots, and the hot streak's fire.
+			var Seen = new List<string>();
+			bool Fire = false;
+			string Banner = null;
+			Play.Match(Game, () =>
+			{
+				string Now = new[] { "ResultGoal", "ResultSave", "ResultMiss" }.FirstOrDefault(Play.Shown);
+				if (Now != null && Now != Banner && Game.transform.position.z < 29) Seen.Add(Now.Substring(6).ToLower());
+				Banner = Now;
+				if (Game.YourFire.activeSelf != Fire) Seen.Add((Fire = Game.YourFire.activeSelf) ? "fire" : "no fire");
+			});
+			Assert.Equal(new[] { "goal", "goal", "goal", "goal", "fire", "save", "no fire" }, Seen);
+			Assert.Equal("Rival\nPlayer", Play.Text("GameOverNames"));
+			Assert.Equal("5\n4", Play.Text("GameOverScores"));
+			Assert.True(Game.OppFire.activeSelf, "the rival's five goals in a row lit its fire");
 
-		// The match's own recording went to the server, and comes back as a rival that shoots
-		// first, as this player did, with this player's first shot.
-		string Mine = File.ReadAllLines(Path.Combine(Play.Folder, "server", "Recordings.txt")).First(l => l.StartsWith("Player\t"));
-		string[] Kick = Regex.Split(Mine.Split('\t')[2].Split('`')[0], ",,").First(a => a.Split(',').Length == 2).Split(',');
-		Game = Play.Start();
-		Directory.CreateDirectory(Path.Combine(Play.Folder, "server"));
-		File.WriteAllText(Path.Combine(Play.Folder, "server", "Recordings.txt"), Mine.Replace("Player\t", "Me\t") + "\n");
-		Play.Tap("MainPlay", "PlayExhibition");
-		Assert.True(Scene.WaitFor(() => Menus.GameMode == 1, 5));
-		Scene.Wait(1.5f);
-		Assert.True(Game.transform.position.z > 29, "this player keeps goal first");
-		Rigidbody Puck = Game.BallOpp.GetComponent<Rigidbody>();
-		Assert.True(Scene.WaitFor(() => Puck.velocity.z > 1, 15), "the recorded shot was not replayed");
-		Assert.Equal(float.Parse(Kick[0]), Puck.velocity.x, 3);
-		Assert.Equal(float.Parse(Kick[1]), Puck.velocity.z, 3);
+			// The rival takes a rematch, which starts with no fire lit.
+			Scene.Wait(1.5f);
+			Play.Tap("GameOverRematch");
+			Assert.True(Scene.WaitFor(() => !Play.Shown("GameOver") && Play.Shown("Score"), 5));
+			Assert.True(Menus.IsRematch);
+			Assert.False(Game.OppFire.activeSelf);
+
+			// The match's own recording went to the server, and comes back as a rival that shoots
+			// first, as this player did, with this player's first shot.
+			string Mine = File.ReadAllLines(Path.Combine(Play.Folder, "server", "Recordings.txt")).First(l => l.StartsWith("Player\t"));
+			string[] Kick = Regex.Split(Mine.Split('\t')[2].Split('`')[0], ",,").First(a => a.Split(',').Length == 2).Split(',');
+			Game = Play.Start();
+			Directory.CreateDirectory(Path.Combine(Play.Folder, "server"));
+			File.WriteAllText(Path.Combine(Play.Folder, "server", "Recordings.txt"), Mine.Replace("Player\t", "Me\t") + "\n");
+			Play.Tap("MainPlay", "PlayExhibition");
+			Assert.True(Scene.WaitFor(() => Menus.GameMode == 1, 5));
+			Scene.Wait(1.5f);
+			Assert.True(Game.transform.position.z > 29, "this player keeps goal first");
+			Rigidbody Puck = Game.BallOpp.GetComponent<Rigidbody>();
+			Assert.True(Scene.WaitFor(() => Puck.velocity.z > 1, 15), "the recorded shot was not replayed");
+			Assert.Equal(float.Parse(Kick[0], CultureInfo.InvariantCulture), Puck.velocity.x, 3);
+			Assert.Equal(float.Parse(Kick[1], CultureInfo.InvariantCulture), Puck.velocity.z, 3);
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = Before;
+		}
 	}
 
 	[Fact]
