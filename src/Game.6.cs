@@ -160,10 +160,11 @@ public partial class Game	// : MonoBehaviour
 					yield return new WaitForSeconds(0.1f);
 					// The glove recording plays like a ping-pong: step runs up to the last entry,
 					// then back down to 1, then up again. With 5 entries the steps go
-					// 1,2,3,4,3,2,1,2,... Entry 0 is never read.
-					if (step == gloveActions.Length - 1) forward = false;
+					// 1,2,3,4,3,2,1,2,... Entry 0 is never read; with one entry step stays at 1, and
+					// with none the glove is left where it is.
+					if (step >= gloveActions.Length - 1) forward = false;
 					else if (step == 1) forward = true;
-					if (!Kicked) ReceiveGlovePosition(gloveActions[step]);
+					if (!Kicked) { if (step < gloveActions.Length) ReceiveGlovePosition(gloveActions[step]); }
 					else if (!ResultIsIn) {
 						var offset = Regex.Split(kickedActions[kickedIndex], ",");
 						if (kickedIndex < kickedActions.Length - 1) {
@@ -188,7 +189,7 @@ public partial class Game	// : MonoBehaviour
 						if (resultIndex < resultActions.Length - 1) resultIndex++;
 					}
 					if (forward) step++;
-					else step--;
+					else if (step > 1) step--;
 				}
 			}
 			wasGoalie = IsGoalie;
