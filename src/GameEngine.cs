@@ -269,7 +269,7 @@ public partial class Game : MonoBehaviour {
 		// Expects "side,amount". Side "1" means you and any other value means the opponent. Input
 		// without a comma or with a non-numeric amount throws.
 		var info = message.Split(","[0]);
-		var Amount = float.Parse((string)info[1]);
+		var Amount = float.Parse((string)info[1], CultureInfo.InvariantCulture);
 		if (info[0] == "1") {
 			YourStickAgility = Amount;
 		} else {
@@ -278,7 +278,7 @@ public partial class Game : MonoBehaviour {
 	}
 	public virtual void  SetGloveStats ( string message  ){
 		var info = message.Split(","[0]);
-		var Amount = float.Parse((string)info[1]);
+		var Amount = float.Parse((string)info[1], CultureInfo.InvariantCulture);
 		if (info[0] == "1") {
 			YourGloveReach = Amount;
 		} else {
