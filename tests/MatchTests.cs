@@ -173,6 +173,10 @@ public class MatchTests
 		Environment.SetEnvironmentVariable("UNITY_PLATFORM", "IPhonePlayer");
 		Environment.SetEnvironmentVariable("GAME_RELAY_PORT", RelayPort);
 		Environment.SetEnvironmentVariable("GAME_FRIEND", "Nobody");
+		// This phone writes its numbers with a decimal comma; Bob's messages are read, and this
+		// phone's are written, as on any other phone.
+		CultureInfo Before = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
 		try
 		{
 			Game Game = Play.Start();
@@ -196,8 +200,14 @@ public class MatchTests
 			Game.StartCoroutine("TryOT");
 			if (Found.Contains("\t-")) Writer.WriteLine("send\tCamera\tReceiveKickOpp\t20,16\nsend\tCamera\tReceiveSwitch\t1");
 			Assert.True(Scene.WaitFor(() => Game.transform.position.z < -15, 15) && Scene.WaitFor(() => Game.transform.position.z is > 0 and < 29, 15));
+			Writer.WriteLine("send\tCamera\tReceiveGlovePosition\t0.5,-0.3");
+			Scene.Wait(1);
+			Assert.True(Vector2.Distance(Game.Glove.transform.position, new Vector2(0.5f, -0.3f)) < 0.05f, "Bob's glove is not where he holds it");
 			Scene.Swipe(400, 450, 0.15f);
 			Scene.Wait(5);
+			string Kick;
+			while (!(Kick = Reader.ReadLine()).Contains("\tReceiveKickOpp\t")) { }
+			Assert.Equal(2, Kick.Split('\t')[3].Split(',').Select(N => float.Parse(N, CultureInfo.InvariantCulture)).Count());
 			Bob.Close();
 			Assert.True(Scene.WaitFor(() => GameCenter.Peer == null, 5));
 			Environment.SetEnvironmentVariable("UNITY_PLATFORM", null);
@@ -207,6 +217,7 @@ public class MatchTests
 		}
 		finally
 		{
+			CultureInfo.CurrentCulture = Before;
 			Environment.SetEnvironmentVariable("UNITY_PLATFORM", null);
 			Environment.SetEnvironmentVariable("GAME_FRIEND", null);
 		}
