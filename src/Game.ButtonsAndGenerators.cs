@@ -19,19 +19,19 @@ public partial class Game : MonoBehaviour
 				{
 					if (IsSeason)
 					{
-						int Wk;
-						Wk = Sport.Ssn_CurWeek();
+						int Week;
+						Week = Sport.Ssn_CurWeek();
 						// Quitting a season game from the pause menu counts the game as lost. Week
 						// 16 means the regular season just ended without a playoff spot, and later
 						// weeks mean playoff elimination.
 						Sport.Ssn_GameFinished(false);
 						if (!Sport.Ssn_InProgress())
 						{
-							if (Wk == 16)
+							if (Week == 16)
 							{
 								Menu.Popup(Loc.L("S_Sorry"), Loc.L("S_MissedPlayoffs"));
 							}
-							else if (Wk > 16)
+							else if (Week > 16)
 							{
 								Menu.Popup(Loc.L("S_Sorry"), Loc.L("S_Eliminated"));
 							}
@@ -216,64 +216,64 @@ public partial class Game : MonoBehaviour
 			}
 			else if (Menu.Begins("EquipmentUpgrade"))
 			{
-				int I;
-				I = Menu.Trim();
-				int L;
-				L = GetEquipmentUpgradeLevel(EquipmentKind, EquipmentVisible[EquipmentKind], I);
-				int C;
-				// Upgrade cost grows with item index v and current level L as (v + 2)^1.6 * (L +
-				// 3)^1.6 + scale * (v + 1) / 2. For example, v = 0, L = 0, scale = 100 gives 3.03
+				int Category;
+				Category = Menu.Trim();
+				int Level;
+				Level = GetEquipmentUpgradeLevel(EquipmentKind, EquipmentVisible[EquipmentKind], Category);
+				int Cost;
+				// Upgrade cost grows with item index v and the current Level as (v + 2)^1.6 * (Level +
+				// 3)^1.6 + scale * (v + 1) / 2. For example, v = 0, Level = 0, scale = 100 gives 3.03
 				// * 5.80 + 50, which is about 67 coins.
-				C = (int)(Mathf.Pow((float)(EquipmentVisible[EquipmentKind] + 2), 1.6f) * Mathf.Pow((float)(L + 3), 1.6f) + Sport.Equipment[EquipmentKind].UpgradeCategories[I].UpgradeCostScale * (EquipmentVisible[EquipmentKind] + 1) / 2);
+				Cost = (int)(Mathf.Pow((float)(EquipmentVisible[EquipmentKind] + 2), 1.6f) * Mathf.Pow((float)(Level + 3), 1.6f) + Sport.Equipment[EquipmentKind].UpgradeCategories[Category].UpgradeCostScale * (EquipmentVisible[EquipmentKind] + 1) / 2);
 				// Level 3 is the cap, so a maxed category only refreshes the screen.
-				if (L == 3)
+				if (Level == 3)
 				{
 					ShowEquipment();
 					return;
 				}
 				// The first tap on a category only previews the cost and stat gain. A second tap
 				// on the same highlighted category makes the purchase.
-				if (EquipmentUpgradeHighlighted != I)
+				if (EquipmentUpgradeHighlighted != Category)
 				{
 					ShowEquipment();
-					EquipmentUpgradeHighlighted = I;
+					EquipmentUpgradeHighlighted = Category;
 					StartCoroutine("FlashEquipmentUpgrade", EquipmentUpgradeHighlighted);
-					EquipmentUpgradeOverlays[I].gameObject.SetActive(true);
-					EquipmentUpgradeCoins[I].gameObject.SetActive(true);
-					EquipmentUpgradeDarks[I].gameObject.SetActive(true);
-					EquipmentUpgradeCosts[I].gameObject.SetActive(true);
-					EquipmentUpgradeCosts[I].text = RuntimeServices.op_Addition("-", C.ToString());
-					SetEquipmentUpgradeLevel(I, L + 1);
+					EquipmentUpgradeOverlays[Category].gameObject.SetActive(true);
+					EquipmentUpgradeCoins[Category].gameObject.SetActive(true);
+					EquipmentUpgradeDarks[Category].gameObject.SetActive(true);
+					EquipmentUpgradeCosts[Category].gameObject.SetActive(true);
+					EquipmentUpgradeCosts[Category].text = RuntimeServices.op_Addition("-", Cost.ToString());
+					SetEquipmentUpgradeLevel(Category, Level + 1);
 					int i;
 					for (i = 0; i < Sport.Equipment[EquipmentKind].StatNames.Length; i++)
 					{
-						float Amt;
-						Amt = Sport.Equipment[EquipmentKind].UpgradeCategories[I].UpgradeAmount[i];
-						if (Amt != 0)
+						float Amount;
+						Amount = Sport.Equipment[EquipmentKind].UpgradeCategories[Category].UpgradeAmount[i];
+						if (Amount != 0)
 						{
 							EquipmentUpgradeArrows[i].gameObject.SetActive(true);
 							EquipmentStatUpgradeValues[i].gameObject.SetActive(true);
 							// Upgrade amounts are stored as fractions and shown multiplied by
 							// 1000.
-							EquipmentStatUpgradeValues[i].text = (Amt * 1000).ToString();
+							EquipmentStatUpgradeValues[i].text = (Amount * 1000).ToString();
 							EquipmentUpgradeFills[i].gameObject.SetActive(true);
-							float Wd;
+							float Width;
 							// The preview bar extends the current fill by 158.5 scaled pixels per
 							// 1.0 of upgrade amount.
-							Wd = EquipmentFills[i].pixelInset.width + Amt * 158.5f * Settings.Scale;
-							Rect Pi;
-							Pi = EquipmentUpgradeFills[i].pixelInset;
-							Pi.width = Wd;
-							EquipmentUpgradeFills[i].pixelInset = Pi;
+							Width = EquipmentFills[i].pixelInset.width + Amount * 158.5f * Settings.Scale;
+							Rect FillInset;
+							FillInset = EquipmentUpgradeFills[i].pixelInset;
+							FillInset.width = Width;
+							EquipmentUpgradeFills[i].pixelInset = FillInset;
 						}
 					}
 				}
-				else if (Saver.GetInt("Currency") >= C)
+				else if (Saver.GetInt("Currency") >= Cost)
 				{
-					AddCurrency(-C);
+					AddCurrency(-Cost);
 					// The key has the form UpgradeLevel<kind>_<item>_<category>. Save immediately
 					// so coins spent and the level gained persist together.
-					Saver.Set(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("UpgradeLevel", EquipmentKind.ToString()), "_"), (object)EquipmentVisible[EquipmentKind]), "_"), I.ToString()), L + 1);
+					Saver.Set(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("UpgradeLevel", EquipmentKind.ToString()), "_"), (object)EquipmentVisible[EquipmentKind]), "_"), Category.ToString()), Level + 1);
 					Saver.Save();
 					ShowEquipment();
 				}

@@ -30,13 +30,13 @@ public partial class Game : MonoBehaviour {
 		saveShield.gameObject.SetActive(false);
 		var t = 0.0f;
 		var scaleFactor = 0.01f;
-		GUITexture _texture = null;
-		if (Result == RESULT_MISS) _texture = missShield;
-		else if (Result == RESULT_SAVE) _texture = saveShield;
-		else if (Result == RESULT_GOAL) _texture = goalShield;
+		GUITexture shield = null;
+		if (Result == RESULT_MISS) shield = missShield;
+		else if (Result == RESULT_SAVE) shield = saveShield;
+		else if (Result == RESULT_GOAL) shield = goalShield;
 		// The inset is offset by half the texture size so scaling keeps the banner centred.
-		var resultBounds = new Rect(-_texture.texture.width / 2, -_texture.texture.height / 2, _texture.texture.width, _texture.texture.height);
-		_texture.gameObject.SetActive(true);
+		var resultBounds = new Rect(-shield.texture.width / 2, -shield.texture.height / 2, shield.texture.width, shield.texture.height);
+		shield.gameObject.SetActive(true);
 		
 		while (scaleFactor > 0) {
 			t += 5.5f * Time.deltaTime;
@@ -44,10 +44,10 @@ public partial class Game : MonoBehaviour {
 			// second until it reaches zero.
 			if (t >= 8) scaleFactor -= Time.deltaTime * 10;
 			else scaleFactor = Mathf.Abs(Mathf.Sin(t)) * 0.8f + 0.25f;
-			_texture.pixelInset = new Rect(resultBounds.x * scaleFactor, resultBounds.y * scaleFactor, resultBounds.width * scaleFactor, resultBounds.height * scaleFactor);
+			shield.pixelInset = new Rect(resultBounds.x * scaleFactor, resultBounds.y * scaleFactor, resultBounds.width * scaleFactor, resultBounds.height * scaleFactor);
 			yield return null;
 		}
-		_texture.gameObject.SetActive(false);
+		shield.gameObject.SetActive(false);
 	}
 }
 

@@ -12,7 +12,7 @@ using System.Collections.Generic;
 
 public partial class Game	// : MonoBehaviour
 {
-	IEnumerator EndRoundCoroutine(bool tempIsGoalie) {// Called at end of each round
+	IEnumerator EndRoundCoroutine(bool Side) {// Called at end of each round
 		CurrentRound++;
 		// Reaching round 3 is saved once as the half-way mark.
 		if (CurrentRound == 3 && !IsHalfWay) {
@@ -63,7 +63,7 @@ public partial class Game	// : MonoBehaviour
 		Vector3 stickPosition = Stick.transform.position;
 		stickPosition.x = 0;
 		Stick.transform.position = stickPosition;
-		IsGoalie = tempIsGoalie;
+		IsGoalie = Side;
 		PuckPosition = -20;
 		// Each round's actions are written after a backtick separator that SimMatch splits on
 		// later, and the first round gets no leading separator.

@@ -74,9 +74,9 @@ public partial class Game : MonoBehaviour
             Menu.Sho("PlayoffsChampionship");
             // Round 4 names come as a comma-separated pair, and both halves are read, so the
             // string must contain a comma.
-            string[] Index = Sport.Plf_NamesByRound(4).Split(','); 
-            Menu.Get("PlayoffsNamesChamp1").GetComponent<GUIText>().text = Index[0].ToString();
-            Menu.Get("PlayoffsNamesChamp2").GetComponent<GUIText>().text = Index[1].ToString();
+            string[] Names = Sport.Plf_NamesByRound(4).Split(','); 
+            Menu.Get("PlayoffsNamesChamp1").GetComponent<GUIText>().text = Names[0].ToString();
+            Menu.Get("PlayoffsNamesChamp2").GetComponent<GUIText>().text = Names[1].ToString();
         }
     }
     public virtual void ShowSeason ()
@@ -333,11 +333,11 @@ public partial class Game : MonoBehaviour
     {
         // Each upgrade level in each category adds that category's amount for this stat. For
         // example, base .5 with two levels of +.05 gives .6.
-        float build = Sport.Equipment[Kind].Items[Item].BaseStats[Stat];
+        float Value = Sport.Equipment[Kind].Items[Item].BaseStats[Stat];
         for (int i = 0; i < Sport.Equipment[Kind].UpgradeCategories.Length; i ++)
             for (int o = 0; o < GetEquipmentUpgradeLevel(Kind,Item,i); o ++)
-                build += Sport.Equipment[Kind].UpgradeCategories[i].UpgradeAmount[Stat];
-        return build;
+                Value += Sport.Equipment[Kind].UpgradeCategories[i].UpgradeAmount[Stat];
+        return Value;
     }
     /// <summary>
     /// With ProPack every upgrade reads as level 3 (grade A), whatever is saved.
@@ -441,7 +441,7 @@ public partial class Game : MonoBehaviour
         ResultMiss.gameObject.SetActive(false);
         ResultSave.gameObject.SetActive(false);
         float Counter = 0; 
-        float Usable = 0.01f;
+        float ScaleFactor = 0.01f;
         GUITexture TargetTex = null;
         // 0 is miss, 1 is save, and 2 is goal.
         if (Result == 0) TargetTex = ResultMiss; else if (Result == 1) TargetTex = ResultSave; else if (Result == 2) TargetTex = ResultGoal;
@@ -450,12 +450,12 @@ public partial class Game : MonoBehaviour
         TargetTex.gameObject.SetActive(true);
         // The animation pulses at |sin|*.8+.25 (scale .25 to 1.05) until Counter reaches 8, about
         // 1.45 s at 5.5/s. It then shrinks by 10 per second until the scale reaches zero.
-        while (Usable > 0)
+        while (ScaleFactor > 0)
         {
             Counter += 5.5f*Time.deltaTime;
-            if (Counter >= 8) Usable -= Time.deltaTime*10;
-            else Usable = (Mathf.Abs(Mathf.Sin(Counter))*.8f+.25f);
-            TargetTex.pixelInset = new Rect(OriginalRect.x*Usable, OriginalRect.y*Usable, OriginalRect.width*Usable, OriginalRect.height*Usable);
+            if (Counter >= 8) ScaleFactor -= Time.deltaTime*10;
+            else ScaleFactor = (Mathf.Abs(Mathf.Sin(Counter))*.8f+.25f);
+            TargetTex.pixelInset = new Rect(OriginalRect.x*ScaleFactor, OriginalRect.y*ScaleFactor, OriginalRect.width*ScaleFactor, OriginalRect.height*ScaleFactor);
             yield return null;
         }
         TargetTex.gameObject.SetActive(false);

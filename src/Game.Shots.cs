@@ -301,7 +301,7 @@ public partial class Game : MonoBehaviour
         bool MadeIt = default(bool);
         // There is one HUD slot per pair of rounds: rounds 1–2 use slot 0, 3–4 use slot 1, and 5
         // and later use slot 2.
-        int TheInt = Mathf.Clamp((CurrentRound - 1) / 2, 0, 2);
+        int Round = Mathf.Clamp((CurrentRound - 1) / 2, 0, 2);
         while (!(Timer >= 3f) && !IsResult && (!(Ball.GetComponent<Rigidbody>().velocity.z <= 0.05f) && (!(Ball.transform.position.z >= 31.5f) && (Ball.transform.position.z < 29f || Mathf.Abs(Ball.transform.position.x) < 1.55f))))
         {
             Timer += UnityEngine.Time.deltaTime;
@@ -318,7 +318,7 @@ public partial class Game : MonoBehaviour
                         // A hot streak starts on the fourth straight goal. The active check stops
                         // it being started again each time.
                         if (ConsecutiveMakesYou > 3 && !YourFire.active) Fire(YourFire, true);
-                        HUDResultYou[TheInt].texture = HUDO;
+                        HUDResultYou[Round].texture = HUDO;
                         ShowResult(2);
                         KickSource.PlayOneShot(Swish, 0.7f);
                         IsResult = true;
@@ -333,7 +333,7 @@ public partial class Game : MonoBehaviour
         {
             Misses++;
             KickSource.PlayOneShot(CrowdBoo, 0.7f);
-            HUDResultYou[TheInt].texture = HUDX;
+            HUDResultYou[Round].texture = HUDX;
             if (!HitGlove) ShowResult(0); else ShowResult(1);
         }
 
@@ -344,7 +344,7 @@ public partial class Game : MonoBehaviour
             ConsecutiveMakesYou = 0;
         }
 
-        HUDResultYou[TheInt].enabled = true;
+        HUDResultYou[Round].enabled = true;
         ResultIsIn = true;
         // Tells the remote side to switch roles as well, then waits a second so the result can be
         // seen before switching locally.
@@ -365,7 +365,7 @@ public partial class Game : MonoBehaviour
         Vector3 StartingPosition = BallOpp.transform.position;
         bool IsResult = default(bool);
         bool MadeIt = default(bool);
-        int TheInt = Mathf.Clamp((CurrentRound - 1) / 2, 0, 2);
+        int Round = Mathf.Clamp((CurrentRound - 1) / 2, 0, 2);
         while (!(Timer >= 3f) && !IsResult && (!(BallOpp.GetComponent<Rigidbody>().velocity.z <= 0.05f) && (!(BallOpp.transform.position.z >= 31.5f) && (BallOpp.transform.position.z < 29f || Mathf.Abs(BallOpp.transform.position.x) < 1.55f))))
         {
             Timer += UnityEngine.Time.deltaTime;
@@ -382,7 +382,7 @@ public partial class Game : MonoBehaviour
 
                         ConsecutiveMakesOpp++;
                         if (ConsecutiveMakesOpp > 3 && !OppFire.active) Fire(OppFire, true);
-                        HUDResultOpp[TheInt].texture = HUDO;
+                        HUDResultOpp[Round].texture = HUDO;
                         KickSource.PlayOneShot(Swish, 0.7f);
                         IsResult = true;
                     }
@@ -395,7 +395,7 @@ public partial class Game : MonoBehaviour
             KickSource.PlayOneShot(CrowdCheer, 0.85f);
             if (ConsecutiveMakesOpp > 3 && OppFire.active) Fire(OppFire, false);
             ConsecutiveMakesOpp = 0;
-            HUDResultOpp[TheInt].texture = HUDX;
+            HUDResultOpp[Round].texture = HUDX;
             if (!HitGlove)
             {
                 if (Menus.GameMode < 0 || Menus.IsSim || IsOTQuit) ShowResult(0);
@@ -407,7 +407,7 @@ public partial class Game : MonoBehaviour
             }
         }
 
-        HUDResultOpp[TheInt].enabled = true;
+        HUDResultOpp[Round].enabled = true;
         ResultIsIn = true;
         Menus.GameCenterSend("Camera", "ReceiveSwitch", "1", true);
         yield return new WaitForSeconds((float)1);
@@ -440,7 +440,7 @@ public partial class Game : MonoBehaviour
         Menu.Sho("Ticker");
         ResetVariables();
         SeasonShowYourDivision();
-        foreach (GUITexture hUDResult in HUDResult) hUDResult.enabled = false;
+        foreach (GUITexture ResultSlot in HUDResult) ResultSlot.enabled = false;
         if (Mode < 0) IsSingle = true;
         else IsSingle = false;
         // IsSingle must be taken from the sign before this line makes Mode positive.

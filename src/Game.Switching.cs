@@ -11,12 +11,12 @@ public partial class Game : MonoBehaviour {
 
 		// Popup exit button is dimmed to alpha 0.15 during the tutorial and raised to 0.4 at the
 		// end.
-		float TempPlus = 0.15f;
+		float ExitAlpha = 0.15f;
 		
-		Color TempColor = PopupExit.color;
-		TempColor.a = TempPlus;
+		Color ExitColor = PopupExit.color;
+		ExitColor.a = ExitAlpha;
 		
-		PopupExit.color = TempColor;
+		PopupExit.color = ExitColor;
 		
 		// Two frames pass before PuckPosition is read, giving the round setup time to place the
 		// puck.
@@ -73,12 +73,12 @@ public partial class Game : MonoBehaviour {
 		while (!Kicked) yield return null;
 		yield return new WaitForSeconds((float)2);
 		
-		TempPlus = 0.4f;
+		ExitAlpha = 0.4f;
 		
-		TempColor = PopupExit.color;
-		TempColor.a = TempPlus;
+		ExitColor = PopupExit.color;
+		ExitColor.a = ExitAlpha;
 		
-		PopupExit.color = TempColor;
+		PopupExit.color = ExitColor;
 
 		StartCoroutine(Menu.LoadGame(0));
 	}

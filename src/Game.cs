@@ -446,21 +446,21 @@ public partial class Game : MonoBehaviour
 			
 			if (Input.touchCount > 0)
 			{
-				RaycastHit hitted = new RaycastHit();
-				Ray r = Camera.main.ScreenPointToRay(Input.mousePosition);
+				RaycastHit hit = new RaycastHit();
+				Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
 				// This mask selects only layer 16, so the ray ignores every other collider.
-				int l = 1 << 16;
-				Physics.Raycast(r, out hitted, 300, l);
+				int mask = 1 << 16;
+				Physics.Raycast(ray, out hit, 300, mask);
 
 				// The goalie slide is the touch's offset from screen centre in 163 DPI points
 				// divided by 800. For example, 240 points left of centre gives 0.3, the clamp
 				// limit.
 				GoalieSlide = (Screen.width / 2 - Input.GetTouch(0).position.x) / (Settings.DPI / 163.0f) / 800;
 				GoalieSlide = Mathf.Clamp(GoalieSlide, -0.3f, 0.3f);
-				GloveTargetPosition.x = Mathf.Clamp(hitted.point.x * 1.3f, -1.48f, 1.48f);
+				GloveTargetPosition.x = Mathf.Clamp(hit.point.x * 1.3f, -1.48f, 1.48f);
 				// The lower bound rises with the glove's Y scale so a larger glove stays above the
 				// ice. A scale of 1 gives a floor of -0.87+1+0.3 = 0.43.
-				GloveTargetPosition.y = Mathf.Clamp(hitted.point.y * 1.2f + 0.1f, - 0.87f + Glove.transform.localScale.y / 1 + 0.3f * Glove.transform.localScale.y, 0.81f);
+				GloveTargetPosition.y = Mathf.Clamp(hit.point.y * 1.2f + 0.1f, - 0.87f + Glove.transform.localScale.y / 1 + 0.3f * Glove.transform.localScale.y, 0.81f);
 			}
 			((Component)this).transform.position = new Vector3(Mathf.Lerp(((Component)this).transform.position.x, GoalieSlide, 20 * Time.deltaTime), ((Component)this).transform.position.y, ((Component)this).transform.position.z);
 		}
@@ -539,11 +539,11 @@ public partial class Game : MonoBehaviour
 					);
 					
 					// The opposing puck follows its target more slowly in single play.
-					float msg = 5;
-					if (IsSingle == apf) msg = 0.5f;
+					float followSpeed = 5;
+					if (IsSingle == apf) followSpeed = 0.5f;
 					BallOpp.transform.position = new Vector3
 					(
-						Mathf.Lerp(BallOpp.transform.position.x, BallTargetPosition * (1 + OppStickAgility), msg * Time.deltaTime * (1 + OppStickAgility)),
+						Mathf.Lerp(BallOpp.transform.position.x, BallTargetPosition * (1 + OppStickAgility), followSpeed * Time.deltaTime * (1 + OppStickAgility)),
 						BallOpp.transform.position.y,
 						BallOpp.transform.position.z
 					);

@@ -342,20 +342,20 @@ public partial class Game : MonoBehaviour {
 		CurrentRound = 0;
 	}
 	public virtual void  MatchPrefixGenerate (){
-		var Stick = new int[Sport.Equipment.Length];
+		var Equipped = new int[Sport.Equipment.Length];
 		for (var i =  0; i < Sport.Equipment.Length; i++) {
-			Stick[i] = Saver.GetInt("CurrentEquipment" + i.ToString());
+			Equipped[i] = Saver.GetInt("CurrentEquipment" + i.ToString());
 			// With ProPack, an item at the last index of its list is reported one index higher.
-			if (Stick[i] == Sport.Equipment[i].Items.Length-1 && Saver.GetBoolean("ProPack")) {
-				Stick[i]++;
+			if (Equipped[i] == Sport.Equipment[i].Items.Length-1 && Saver.GetBoolean("ProPack")) {
+				Equipped[i]++;
 			}
 		}
 		if (Application.platform == RuntimePlatform.IPhonePlayer) {
 			// The ",,," separators must match how the opponent side splits this string back into
 			// the five fields that MatchPrefixOpponent reads.
-			Menus.MatchPrefix = Stick[0] + ",,," + YourStickAgility.ToString(CultureInfo.InvariantCulture) + ",,," + Stick[1] + ",,," + YourGloveReach.ToString(CultureInfo.InvariantCulture) + ",,," + PopularityiOS();
+			Menus.MatchPrefix = Equipped[0] + ",,," + YourStickAgility.ToString(CultureInfo.InvariantCulture) + ",,," + Equipped[1] + ",,," + YourGloveReach.ToString(CultureInfo.InvariantCulture) + ",,," + PopularityiOS();
 		} else {
-			Menus.MatchPrefix = Stick[0] + ",,," + YourStickAgility.ToString(CultureInfo.InvariantCulture) + ",,," + Stick[1] + ",,," + YourGloveReach.ToString(CultureInfo.InvariantCulture) + ",,," + Saver.GetInt("Popularity");
+			Menus.MatchPrefix = Equipped[0] + ",,," + YourStickAgility.ToString(CultureInfo.InvariantCulture) + ",,," + Equipped[1] + ",,," + YourGloveReach.ToString(CultureInfo.InvariantCulture) + ",,," + Saver.GetInt("Popularity");
 		}
 	}
 	public virtual void  MatchPrefixOpponent ( UnityScript.Lang.Array OpponentPrefix  ){
