@@ -266,7 +266,7 @@ public partial class Game : MonoBehaviour
 		PlayBoxBody.text = Menu.BreakText(Loc.L("ModesDescription"), 34);
 		ShowPlay();
 
-		CoinAudio = ((Component)this).gameObject.AddComponent<AudioSource>();
+		CoinAudio = gameObject.AddComponent<AudioSource>();
 		CoinAudio.clip = CoinSound;
 		CoinAudio.volume = .4f;
 
@@ -294,7 +294,7 @@ public partial class Game : MonoBehaviour
 		if (Saver.GetBoolean("SeenMoreApps" + SeenMoreApps))
 		{
 			MainMoreBadge.gameObject.SetActive(false);
-			((Behaviour) MainMoreBadge).enabled = false;
+			MainMoreBadge.enabled = false;
 		}
 		
 		// First launch sets the flag and saves it before the setup that follows.
@@ -320,8 +320,6 @@ public partial class Game : MonoBehaviour
 	
 	public virtual void Update()
 	{
-		bool apf = true;
-		
 		if (Application.isEditor && Input.GetKeyDown("space")) StartCoroutine(Menu.LoadGame(-1));
 		
 		Menu.CheckButtons();
@@ -350,8 +348,8 @@ public partial class Game : MonoBehaviour
 			// looking at its far end.
 			CycleValue.x += 0.12f * Time.deltaTime;
 			CycleValue.y += 0.08f * Time.deltaTime;
-			((Component)this).transform.position = new Vector3(-Mathf.Sin(CycleValue.x) * 20 + 8, 10, Mathf.Sin(CycleValue.y) * 30 - 20);
-			((Component)this).transform.LookAt(new Vector3(0, 0, 29));
+			transform.position = new Vector3(-Mathf.Sin(CycleValue.x) * 20 + 8, 10, Mathf.Sin(CycleValue.y) * 30 - 20);
+			transform.LookAt(new Vector3(0, 0, 29));
 			return;
 		}
 
@@ -371,7 +369,7 @@ public partial class Game : MonoBehaviour
 					LastTouchPosition2 = CurrentTouchPosition;
 					MidSwipe = true;
 				}
-				else if (MidSwipe == apf)
+				else if (MidSwipe)
 				{
 					// The first 40 scaled points of upward drag are a dead zone. Once past it, the
 					// start point and time are reset so the measured swipe begins there.
@@ -385,7 +383,7 @@ public partial class Game : MonoBehaviour
 					// Both thresholds are in points at a 163 DPI baseline, so the scale keeps the
 					// gesture the same physical length on any screen. At 326 DPI, 120 becomes 240
 					// pixels.
-					if (StartedSwipe == apf)
+					if (StartedSwipe)
 					if (!(CurrentTouchPosition.y - TouchStart.y <= 120 * (Settings.DPI / 163.0f)))
 					if (!Kicked)
 					if (!TutorialPreventKick)
@@ -404,7 +402,7 @@ public partial class Game : MonoBehaviour
 			}
 		
 		// While the tutorial waits for a shot, everything after the controls is paused.
-		if (TutorialWaitingForShot == apf) return;
+		if (TutorialWaitingForShot) return;
 		
 		
 		// // // // // // // // // // // //
@@ -412,7 +410,7 @@ public partial class Game : MonoBehaviour
 		// GOALIE CAMERA SWAY            // if is goalie
 		//                               //
 		// // // // // // // // // // // //
-		if (IsGoalie == apf)
+		if (IsGoalie)
 		{
 			if (! Kicked)
 			{
@@ -422,7 +420,7 @@ public partial class Game : MonoBehaviour
 				CameraSwayAmp = 1.0f * Mathf.Clamp((PuckPosition + 20) / 25, 0.5f, 999);
 			}
 			
-			if (Kicked == apf)
+			if (Kicked)
 			{
 				// After the kick, the sway decays toward a floor of 2 rather than stopping.
 				CameraSwayAmp = Mathf.Clamp(CameraSwayAmp - Time.deltaTime * 5, 2, 999);
@@ -431,7 +429,7 @@ public partial class Game : MonoBehaviour
 			
 			CameraSway.x += 1.2f * Time.deltaTime * CameraSwaySpeed;
 			CameraSway.y += 0.85f * Time.deltaTime * CameraSwaySpeed;
-			((Component)this).transform.eulerAngles = new Vector3(
+			transform.eulerAngles = new Vector3(
 				Mathf.Sin(CameraSway.x) * CameraSwayAmp,
 				180 + Mathf.Cos(CameraSway.x) * CameraSwayAmp,
 				0
@@ -462,7 +460,7 @@ public partial class Game : MonoBehaviour
 				// ice. A scale of 1 gives a floor of -0.87+1+0.3 = 0.43.
 				GloveTargetPosition.y = Mathf.Clamp(hit.point.y * 1.2f + 0.1f, - 0.87f + Glove.transform.localScale.y / 1 + 0.3f * Glove.transform.localScale.y, 0.81f);
 			}
-			((Component)this).transform.position = new Vector3(Mathf.Lerp(((Component)this).transform.position.x, GoalieSlide, 20 * Time.deltaTime), ((Component)this).transform.position.y, ((Component)this).transform.position.z);
+			transform.position = new Vector3(Mathf.Lerp(transform.position.x, GoalieSlide, 20 * Time.deltaTime), transform.position.y, transform.position.z);
 		}
 		
 		// // // // // // // // // // // //
@@ -486,7 +484,7 @@ public partial class Game : MonoBehaviour
 			PuckPosition += SkatingSpeed * Time.deltaTime;
 			if (! IsGoalie)
 			{
-				((Component)this).transform.position = new Vector3(((Component)this).transform.position.x, ((Component)this).transform.position.y, PuckPosition);
+				transform.position = new Vector3(transform.position.x, transform.position.y, PuckPosition);
 				CameraSway = Vector2.zero;
 			}
 			
@@ -500,10 +498,10 @@ public partial class Game : MonoBehaviour
 			{
 				// The slide sound plays once, on the first frame past -13.6, because CantKick is
 				// cleared right after. It is quieter when you are the goalie.
-				if (CantKick == apf)
+				if (CantKick)
 				if (! Kicked) if (! IsGoalie) KickSource.PlayOneShot(StickSlide, 1.0f); else KickSource.PlayOneShot(StickSlide, 0.7f);
 				CantKick = false;
-				if (IsGoalie != apf)
+				if (!IsGoalie)
 				{
 					// Tilt is held at least 5 while stickhandling. Afterwards it creeps slowly
 					// toward 85.
@@ -513,13 +511,13 @@ public partial class Game : MonoBehaviour
 					TargetStrafeSpeed = Mathf.Lerp(TargetStrafeSpeed, - Input.acceleration.x * 13 * (1 + YourStickAgility * 3.4f), Time.deltaTime * (1.5f + YourStickAgility * 3.4f));
 					TargetCameraTilt = Mathf.Lerp(TargetCameraTilt, - Input.acceleration.x * 30, Time.deltaTime * 3);
 
-					((Component)this).transform.position = new Vector3(Mathf.Clamp(((Component)this).transform.position.x + - TargetStrafeSpeed / 100, - 14.0f, 14.0f), ((Component)this).transform.position.y, ((Component)this).transform.position.z);
+					transform.position = new Vector3(Mathf.Clamp(transform.position.x + - TargetStrafeSpeed / 100, - 14.0f, 14.0f), transform.position.y, transform.position.z);
 					
 					Ball.transform.position = new Vector3
 					(
-						((Component)this).transform.position.x + 1.5f * Mathf.Sin(((Component)this).transform.eulerAngles.y * Mathf.Deg2Rad),
+						transform.position.x + 1.5f * Mathf.Sin(transform.eulerAngles.y * Mathf.Deg2Rad),
 						Ball.transform.position.y,
-						((Component)this).transform.position.z + 2
+						transform.position.z + 2
 					);
 				}
 				
@@ -528,7 +526,7 @@ public partial class Game : MonoBehaviour
 				// HANDLE OPP SKATER             // if is goalie, opp is skater
 				//                               //
 				// // // // // // // // // // // //
-				if (IsGoalie == apf)
+				if (IsGoalie)
 				{
 					// The opposing puck stays 2 units ahead of the advancing puck position.
 					BallOpp.transform.position = new Vector3
@@ -540,7 +538,7 @@ public partial class Game : MonoBehaviour
 					
 					// The opposing puck follows its target more slowly in single play.
 					float followSpeed = 5;
-					if (IsSingle == apf) followSpeed = 0.5f;
+					if (IsSingle) followSpeed = 0.5f;
 					BallOpp.transform.position = new Vector3
 					(
 						Mathf.Lerp(BallOpp.transform.position.x, BallTargetPosition * (1 + OppStickAgility), followSpeed * Time.deltaTime * (1 + OppStickAgility)),
@@ -566,7 +564,7 @@ public partial class Game : MonoBehaviour
 			// AFTER CONTROL                 //
 			//                               //
 			// // // // // // // // // // // //
-			if (IsGoalie != apf)
+			if (!IsGoalie)
 			{
 				// // // // // // // // // // // //
 				//                               //
@@ -575,10 +573,10 @@ public partial class Game : MonoBehaviour
 				// // // // // // // // // // // //
 				SkaterXTilt = Mathf.Clamp(Mathf.Lerp(SkaterXTilt, 85, Time.deltaTime * 0.1f), 5, 99);
 				
-				((Component)this).GetComponent<Camera>().fieldOfView = Mathf.Clamp((PuckPosition + 25) * 2, 35, 50);
-				((Component)this).transform.eulerAngles = new Vector3(
+				GetComponent<Camera>().fieldOfView = Mathf.Clamp((PuckPosition + 25) * 2, 35, 50);
+				transform.eulerAngles = new Vector3(
 					SkaterXTilt,
-					Mathf.Atan2(- ((Component)this).transform.position.x, - ((Component)this).transform.position.z + 29.613f) * Mathf.Rad2Deg,
+					Mathf.Atan2(- transform.position.x, - transform.position.z + 29.613f) * Mathf.Rad2Deg,
 					TargetCameraTilt + Mathf.Sin(StickSway) * 3
 				);
 				// While you skate, the stick sways a little with the stride, at 4 degrees.
@@ -586,7 +584,7 @@ public partial class Game : MonoBehaviour
 				Stick.transform.position = new Vector3(
 					Stick.transform.position.x,
 					Stick.transform.position.y,
-					((Component)this).transform.position.z + 2.2f - SkatingSpeed / 3
+					transform.position.z + 2.2f - SkatingSpeed / 3
 				);
 				
 				// Skate volume rises with the puck position: it is 0 at -30 and 1 at 35.
@@ -643,9 +641,9 @@ public partial class Game : MonoBehaviour
 		float multAnim = 10.0f;
 		// In single play while you shoot, the opposing glove drifts slowly before the kick. After
 		// the kick it reacts at a rate that grows with difficulty: difficulty 1 gives 20.
-		if (IsGoalie == false && IsSingle == apf)
+		if (IsGoalie == false && IsSingle)
 		{
-			if (Kicked != apf) multAnim = 3.0f; else multAnim = OppDifficulty * 10 + 10;
+			if (!Kicked) multAnim = 3.0f; else multAnim = OppDifficulty * 10 + 10;
 		}
 		Glove.transform.position = new Vector3
 		(
@@ -672,7 +670,7 @@ public partial class Game : MonoBehaviour
 		
 		// This must run after the glove has moved this frame, or the next frame's velocity would
 		// be wrong.
-		GlovesLastFrame = (Vector2) Glove.transform.position;
+		GlovesLastFrame = Glove.transform.position;
 		
 		// // // // // // // // // // // //
 		//                               //
@@ -684,13 +682,13 @@ public partial class Game : MonoBehaviour
 		Shadow.transform.position = new Vector3(Ball.transform.position.x - 0.18f - Ball.transform.position.y / 2 - 0.29f, -0.8577317f, Ball.transform.position.z + 0.03f);
 		Shadow.transform.localScale = new Vector3(shadowHeight * 1.2f, shadowHeight, shadowHeight);
 		// Alpha drops as the puck rises and reaches 0 at y 0.69. Above that it goes negative.
-		ShadowMat.color = ((Material)ShadowMat).color = new Color(((Color)ShadowMat.color).r, ((Color)ShadowMat.color).g, ((Color)ShadowMat.color).b, 0 - (Ball.transform.position.y - 0.69f) / 4);
+		ShadowMat.color = new Color(ShadowMat.color.r, ShadowMat.color.g, ShadowMat.color.b, 0 - (Ball.transform.position.y - 0.69f) / 4);
 		
 		float shadowHeightOpp = BallOpp.transform.position.y * 5 + 20;
 		ShadowOpp.transform.position = new Vector3(BallOpp.transform.position.x - 0.18f - BallOpp.transform.position.y / 2 - 0.29f, -0.8577317f, BallOpp.transform.position.z + 0.03f);
 		ShadowOpp.transform.localScale = new Vector3(shadowHeightOpp * 1.2f, shadowHeightOpp, shadowHeightOpp);
 		// For the opposing puck, the height is halved before the fade, so its shadow fades more
 		// slowly.
-		ShadowMatOpp.color = ((Material)ShadowMatOpp).color = new Color(((Color)ShadowMatOpp.color).r, ((Color)ShadowMatOpp.color).g, ((Color)ShadowMatOpp.color).b, 0 - (BallOpp.transform.position.y / 2 - 0.69f) / 4);
+		ShadowMatOpp.color = new Color(ShadowMatOpp.color.r, ShadowMatOpp.color.g, ShadowMatOpp.color.b, 0 - (BallOpp.transform.position.y / 2 - 0.69f) / 4);
 	}
 }
