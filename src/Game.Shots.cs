@@ -98,14 +98,14 @@ public partial class Game : MonoBehaviour
 
     /// <summary>
     /// Stops the follow-cam and points the camera at the net's x = 0 at z 25.613, tilted by
-    /// SkaterXTilt. 57.29578 converts radians to degrees.
+    /// SkaterXTilt.
     /// </summary>
     public virtual void ResetCamera()
     {
         // This must stop first, or the tracking coroutine would overwrite the rotation on the next
         // frame.
         StopCoroutine("CameraTrack");
-        transform.rotation = Quaternion.Euler(SkaterXTilt, Mathf.Atan2(-transform.position.x, -transform.position.z + 25.613f) * 57.29578f, (float)0);
+        transform.rotation = Quaternion.Euler(SkaterXTilt, Mathf.Atan2(-transform.position.x, -transform.position.z + 25.613f) * Mathf.Rad2Deg, 0);
     }
 
     /// <summary>
@@ -167,12 +167,12 @@ public partial class Game : MonoBehaviour
         // Setting trail time to zero clears the old trail, so the puck does not leave a streak
         // when it teleports.
         YourTrail.time = (float)0;
-        float angle = Mathf.Atan2(-transform.position.x, -transform.position.z + 25.613f) * 57.29578f;
-        float spawnX = transform.position.x + 1.5f * Mathf.Sin(angle * 0.017453292f);
+        float angle = Mathf.Atan2(-transform.position.x, -transform.position.z + 25.613f) * Mathf.Rad2Deg;
+        float spawnX = transform.position.x + 1.5f * Mathf.Sin(angle * Mathf.Deg2Rad);
         float spawnY = -0.798f;
         Vector3 spawnPosition;
         Vector3 cameraPosition = transform.position;
-        spawnPosition = new Vector3(spawnX, spawnY, cameraPosition.z + 1.5f * Mathf.Cos(angle * 0.017453292f));
+        spawnPosition = new Vector3(spawnX, spawnY, cameraPosition.z + 1.5f * Mathf.Cos(angle * Mathf.Deg2Rad));
         spawnPosition.x = 0;
         spawnPosition.z = -11.59706f;
         // Kicked has to be cleared before the next swipe so that SimGoalie goes back to pre-shot
@@ -188,12 +188,12 @@ public partial class Game : MonoBehaviour
     public virtual void SpawnBallOpp()
     {
         OppTrail.time = (float)0;
-        float angle = Mathf.Atan2(-transform.position.x, -transform.position.z + 25.613f) * 57.29578f;
-        float spawnX = transform.position.x + 1.5f * Mathf.Sin(angle * 0.017453292f);
+        float angle = Mathf.Atan2(-transform.position.x, -transform.position.z + 25.613f) * Mathf.Rad2Deg;
+        float spawnX = transform.position.x + 1.5f * Mathf.Sin(angle * Mathf.Deg2Rad);
         float spawnY = -0.798f;
         Vector3 spawnPosition;
         Vector3 cameraPosition = transform.position;
-        spawnPosition = new Vector3(spawnX, spawnY, cameraPosition.z + 1.5f * Mathf.Cos(angle * 0.017453292f));
+        spawnPosition = new Vector3(spawnX, spawnY, cameraPosition.z + 1.5f * Mathf.Cos(angle * Mathf.Deg2Rad));
         spawnPosition.x = 0;
         spawnPosition.z = -11.59706f;
         BallOpp.transform.position = spawnPosition;
@@ -219,7 +219,7 @@ public partial class Game : MonoBehaviour
         ShooterCameraSwayKickPower = Power.y / 30;
         // Rotates the (side, forward) pair by the camera's yaw into world x/z, so the shot goes
         // where the camera faces.
-        Power = new Vector3(Mathf.Sin(transform.eulerAngles.y * 0.017453292f) * Power.y + Mathf.Cos(transform.eulerAngles.y * 0.017453292f) * Power.x, -Mathf.Sin(transform.eulerAngles.y * 0.017453292f) * Power.x + Mathf.Cos(transform.eulerAngles.y * 0.017453292f) * Power.y);
+        Power = new Vector3(Mathf.Sin(transform.eulerAngles.y * Mathf.Deg2Rad) * Power.y + Mathf.Cos(transform.eulerAngles.y * Mathf.Deg2Rad) * Power.x, -Mathf.Sin(transform.eulerAngles.y * Mathf.Deg2Rad) * Power.x + Mathf.Cos(transform.eulerAngles.y * Mathf.Deg2Rad) * Power.y);
         // The opponent gets the already rotated world velocity as "x,y", and KickOpp uses it
         // without changes.
         Menus.GameCenterSend("Camera", "ReceiveKickOpp", RuntimeServices.op_Addition(RuntimeServices.op_Addition(Power.x.ToString(CultureInfo.InvariantCulture), ","), Power.y.ToString(CultureInfo.InvariantCulture)), true);
@@ -284,7 +284,7 @@ public partial class Game : MonoBehaviour
         float angle = Mathf.Atan2(0 - BallOpp.transform.position.x, 29 - BallOpp.transform.position.z) * 180 / Mathf.PI;
         kick.x = UnityEngine.Random.Range(-4f, 4f) / (1f + OppDifficulty * 0.5f);
         kick.y = UnityEngine.Random.Range(15f, 30f - OppDifficulty * 2f);
-        kick = new Vector2(Mathf.Sin(angle * 0.017453292f) * kick.y + Mathf.Cos(angle * 0.017453292f) * kick.x, -Mathf.Sin(angle * 0.017453292f) * kick.x + Mathf.Cos(angle * 0.017453292f) * kick.y);
+        kick = new Vector2(Mathf.Sin(angle * Mathf.Deg2Rad) * kick.y + Mathf.Cos(angle * Mathf.Deg2Rad) * kick.x, -Mathf.Sin(angle * Mathf.Deg2Rad) * kick.x + Mathf.Cos(angle * Mathf.Deg2Rad) * kick.y);
         StartCoroutine(KickOpp(RuntimeServices.op_Addition(RuntimeServices.op_Addition(kick.x.ToString(CultureInfo.InvariantCulture), ","), kick.y.ToString(CultureInfo.InvariantCulture))));
     }
 
