@@ -549,7 +549,7 @@ public partial class Game : MonoBehaviour
 									Self.Fire(Self.YourFire, true);
 								}
 								Self.HUDResultYou[Round].texture = Self.HUDO;
-								Self.ShowResult(2);
+								Self.ShowResult(RESULT_GOAL);
 								Self.KickSource.PlayOneShot(Self.Swish, 0.7f);
 								ResultCounted = true;
 							}
@@ -564,11 +564,11 @@ public partial class Game : MonoBehaviour
 					Self.HUDResultYou[Round].texture = Self.HUDX;
 					if (!Game.HitGlove)
 					{
-						Self.ShowResult(0);
+						Self.ShowResult(RESULT_MISS);
 					}
 					else
 					{
-						Self.ShowResult(1);
+						Self.ShowResult(RESULT_SAVE);
 					}
 				}
 				// Made stays false both for a miss and for a shot cut off by the 3 second limit,
@@ -652,7 +652,7 @@ public partial class Game : MonoBehaviour
 								if (Menus.GameMode < 0 || Menus.IsSim)
 								{
 									Self.OpponentScore("1");
-									Self.ShowResult(2);
+									Self.ShowResult(RESULT_GOAL);
 								}
 								Self.ConsecutiveMakesOpp = Self.ConsecutiveMakesOpp + 1;
 								if (Self.ConsecutiveMakesOpp > 3 && !Self.OppFire.active)
@@ -680,14 +680,14 @@ public partial class Game : MonoBehaviour
 					{
 						if (Menus.GameMode < 0 || Menus.IsSim)
 						{
-							Self.ShowResult(0);
+							Self.ShowResult(RESULT_MISS);
 						}
 					}
 					else
 					{
 						if (Menus.GameMode < 0 || Menus.IsSim)
 						{
-							Self.ShowResult(1);
+							Self.ShowResult(RESULT_SAVE);
 						}
 						Handheld.Vibrate();
 					}

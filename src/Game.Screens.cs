@@ -444,7 +444,7 @@ public partial class Game : MonoBehaviour
         float ScaleFactor = 0.01f;
         GUITexture TargetTex = null;
         // 0 is miss, 1 is save, and 2 is goal.
-        if (Result == 0) TargetTex = ResultMiss; else if (Result == 1) TargetTex = ResultSave; else if (Result == 2) TargetTex = ResultGoal;
+        if (Result == RESULT_MISS) TargetTex = ResultMiss; else if (Result == RESULT_SAVE) TargetTex = ResultSave; else if (Result == RESULT_GOAL) TargetTex = ResultGoal;
         // A rectangle offset by half its size keeps the texture centered while it is scaled.
         Rect OriginalRect = new Rect(-TargetTex.texture.width/2, -TargetTex.texture.height/2, TargetTex.texture.width, TargetTex.texture.height);
         TargetTex.gameObject.SetActive(true);

@@ -319,7 +319,7 @@ public partial class Game : MonoBehaviour
                         // it being started again each time.
                         if (ConsecutiveMakesYou > 3 && !YourFire.active) Fire(YourFire, true);
                         HUDResultYou[Round].texture = HUDO;
-                        ShowResult(2);
+                        ShowResult(RESULT_GOAL);
                         KickSource.PlayOneShot(Swish, 0.7f);
                         IsResult = true;
                     }
@@ -334,7 +334,7 @@ public partial class Game : MonoBehaviour
             Misses++;
             KickSource.PlayOneShot(CrowdBoo, 0.7f);
             HUDResultYou[Round].texture = HUDX;
-            if (!HitGlove) ShowResult(0); else ShowResult(1);
+            if (!HitGlove) ShowResult(RESULT_MISS); else ShowResult(RESULT_SAVE);
         }
 
         if (!MadeIt)
@@ -377,7 +377,7 @@ public partial class Game : MonoBehaviour
                         if (Menus.GameMode < 0 || Menus.IsSim || IsOTQuit)
                         {
                             OpponentScore("1");
-                            ShowResult(2);
+                            ShowResult(RESULT_GOAL);
                         }
 
                         ConsecutiveMakesOpp++;
@@ -398,11 +398,11 @@ public partial class Game : MonoBehaviour
             HUDResultOpp[Round].texture = HUDX;
             if (!HitGlove)
             {
-                if (Menus.GameMode < 0 || Menus.IsSim || IsOTQuit) ShowResult(0);
+                if (Menus.GameMode < 0 || Menus.IsSim || IsOTQuit) ShowResult(RESULT_MISS);
             }
             else
             {
-                if (Menus.GameMode < 0 || Menus.IsSim || IsOTQuit) ShowResult(1);
+                if (Menus.GameMode < 0 || Menus.IsSim || IsOTQuit) ShowResult(RESULT_SAVE);
                 Handheld.Vibrate();
             }
         }
