@@ -27,11 +27,11 @@ public partial class Game : MonoBehaviour
 						Sport.Ssn_GameFinished(false);
 						if (!Sport.Ssn_InProgress())
 						{
-							if (Week == 16)
+							if (Week == Sport.kSsnWeeksReg)
 							{
 								Menu.Popup(Loc.L("S_Sorry"), Loc.L("S_MissedPlayoffs"));
 							}
-							else if (Week > 16)
+							else if (Week > Sport.kSsnWeeksReg)
 							{
 								Menu.Popup(Loc.L("S_Sorry"), Loc.L("S_Eliminated"));
 							}

@@ -74,7 +74,7 @@ public partial class Game : MonoBehaviour
             Menu.Sho("PlayoffsChampionship");
             // Round 4 names come as a comma-separated pair, and both halves are read, so the
             // string must contain a comma.
-            string[] Names = Sport.Plf_NamesByRound(4).Split(','); 
+            string[] Names = Sport.Plf_NamesByRound(Sport.kPlfRounds).Split(','); 
             Menu.Get("PlayoffsNamesChamp1").GetComponent<GUIText>().text = Names[0].ToString();
             Menu.Get("PlayoffsNamesChamp2").GetComponent<GUIText>().text = Names[1].ToString();
         }
