@@ -212,7 +212,7 @@ public partial class Game : MonoBehaviour
 			}
 			else if (Name == "EquipmentUnlock")
 			{
-				Menus.UnlockTry(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Equipment", EquipmentKind.ToString()), "_"), (object)EquipmentVisible[EquipmentKind]));
+				Menus.UnlockTry(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Equipment", EquipmentKind.ToString()), "_"), EquipmentVisible[EquipmentKind]));
 			}
 			else if (Menu.Begins("EquipmentUpgrade"))
 			{
@@ -224,7 +224,7 @@ public partial class Game : MonoBehaviour
 				// Upgrade cost grows with item index v and the current Level as (v + 2)^1.6 * (Level +
 				// 3)^1.6 + scale * (v + 1) / 2. For example, v = 0, Level = 0, scale = 100 gives 3.03
 				// * 5.80 + 50, which is about 67 coins.
-				Cost = (int)(Mathf.Pow((float)(EquipmentVisible[EquipmentKind] + 2), 1.6f) * Mathf.Pow((float)(Level + 3), 1.6f) + Sport.Equipment[EquipmentKind].UpgradeCategories[Category].UpgradeCostScale * (EquipmentVisible[EquipmentKind] + 1) / 2);
+				Cost = (int)(Mathf.Pow(EquipmentVisible[EquipmentKind] + 2, 1.6f) * Mathf.Pow(Level + 3, 1.6f) + Sport.Equipment[EquipmentKind].UpgradeCategories[Category].UpgradeCostScale * (EquipmentVisible[EquipmentKind] + 1) / 2);
 				// Level 3 is the cap, so a maxed category only refreshes the screen.
 				if (Level == 3)
 				{
@@ -273,7 +273,7 @@ public partial class Game : MonoBehaviour
 					AddCurrency(-Cost);
 					// The key has the form UpgradeLevel<kind>_<item>_<category>. Save immediately
 					// so coins spent and the level gained persist together.
-					Saver.Set(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("UpgradeLevel", EquipmentKind.ToString()), "_"), (object)EquipmentVisible[EquipmentKind]), "_"), Category.ToString()), Level + 1);
+					Saver.Set(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("UpgradeLevel", EquipmentKind.ToString()), "_"), EquipmentVisible[EquipmentKind]), "_"), Category.ToString()), Level + 1);
 					Saver.Save();
 					ShowEquipment();
 				}
@@ -505,7 +505,7 @@ public partial class Game : MonoBehaviour
 					// State 3 is reached only after the 1 second wait below, so the side switch
 					// starts one second after the result is shown.
 					case 3:
-						Self.StartCoroutine("Switching", (object)true);
+						Self.StartCoroutine("Switching", true);
 						YieldDefault(1);
 						return false;
 					default:
@@ -622,7 +622,7 @@ public partial class Game : MonoBehaviour
 					case 2:
 						break;
 					case 3:
-						Self.StartCoroutine("Switching", (object)false);
+						Self.StartCoroutine("Switching", false);
 						YieldDefault(1);
 						return false;
 					default:

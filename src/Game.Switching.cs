@@ -62,7 +62,7 @@ public partial class Game : MonoBehaviour {
 		
 		while (Kicked == true) yield return null;
 		while (!IsGoalie) yield return null;
-		yield return new WaitForSeconds((float)2);
+		yield return new WaitForSeconds(2);
 
 		Menu.Popup("DEFENDING","TOUCH AND DRAG TO MOVE THE KEEPER. LIGHTING REFLEXES ARE CRITICAL FOR MAKING SAVES.");
 
@@ -71,7 +71,7 @@ public partial class Game : MonoBehaviour {
 
 
 		while (!Kicked) yield return null;
-		yield return new WaitForSeconds((float)2);
+		yield return new WaitForSeconds(2);
 		
 		ExitAlpha = 0.4f;
 		
@@ -269,7 +269,7 @@ public partial class Game : MonoBehaviour {
 	public void ChooseGlove(bool IsYou, int Type) {
 		// Scale is set from the raw type before the ProPack swap: type 4 gives 0.2 + 1 * 0.1 =
 		// 0.3.
-		Glove.transform.localScale = Vector3.one * (0.2f + ((float)Type / 4.0f) * 0.1f);
+		Glove.transform.localScale = Vector3.one * (0.2f + (Type / 4.0f) * 0.1f);
 		
 		if (IsYou) {
 			if (Saver.GetBoolean("ProPack") && Type == 4) Type = 5;
@@ -320,7 +320,7 @@ public partial class Game : MonoBehaviour {
 			// Lerps toward -0.1 rather than 0 so CurrentX actually crosses zero and the loop ends.
 			CurrentX = Mathf.Lerp(CurrentX, -0.1f, Time.deltaTime * 3.0f);
 			StickContainer.transform.localPosition = Vector3.Scale(StickContainer.transform.localPosition, new Vector3(1,0,1)) + new Vector3(0, CurrentX, 0);
-			StickContainer.transform.localEulerAngles = new Vector3(Mathf.Sin((float)CurrentX/10.0f) * 700, 0, 0);
+			StickContainer.transform.localEulerAngles = new Vector3(Mathf.Sin(CurrentX/10.0f) * 700, 0, 0);
 			yield return null;
 		}
 		
@@ -365,7 +365,7 @@ public partial class Game : MonoBehaviour {
 			while (CurrentX > -8.0f) {
 				CurrentX = Mathf.Lerp(CurrentX, -20.0f, Time.deltaTime * 1.0f);
 				StickContainer.transform.localPosition = Vector3.Scale(StickContainer.transform.localPosition, new Vector3(1,0,1)) + new Vector3(0, CurrentX, 0);
-				StickContainer.transform.localEulerAngles = new Vector3(Mathf.Sin((float)CurrentX/10.0f) * 400, 0, 0);
+				StickContainer.transform.localEulerAngles = new Vector3(Mathf.Sin(CurrentX/10.0f) * 400, 0, 0);
 				yield return null;	
 			}
 		}
@@ -380,7 +380,7 @@ public partial class Game : MonoBehaviour {
 			while (CurrentX > -2.4f) {
 				CurrentX = Mathf.Lerp(CurrentX, -6.0f, Time.deltaTime * 2.0f);
 				Glove.transform.localPosition = Vector3.Scale(Glove.transform.localPosition, new Vector3(1,0,1)) + new Vector3(0, CurrentX, 0);
-				Glove.transform.localEulerAngles = new Vector3(Mathf.Sin((float)CurrentX/3.0f) * 800 - 90, 0, 0);
+				Glove.transform.localEulerAngles = new Vector3(Mathf.Sin(CurrentX/3.0f) * 800 - 90, 0, 0);
 				yield return null;
 			}
 		}

@@ -269,7 +269,7 @@ public partial class Game : MonoBehaviour {
 		// Expects "side,amount". Side "1" means you and any other value means the opponent. Input
 		// without a comma or with a non-numeric amount throws.
 		var info = message.Split(","[0]);
-		var Amount = float.Parse((string)info[1], CultureInfo.InvariantCulture);
+		var Amount = float.Parse(info[1], CultureInfo.InvariantCulture);
 		if (info[0] == "1") {
 			YourStickAgility = Amount;
 		} else {
@@ -278,7 +278,7 @@ public partial class Game : MonoBehaviour {
 	}
 	public virtual void  SetGloveStats ( string message  ){
 		var info = message.Split(","[0]);
-		var Amount = float.Parse((string)info[1], CultureInfo.InvariantCulture);
+		var Amount = float.Parse(info[1], CultureInfo.InvariantCulture);
 		if (info[0] == "1") {
 			YourGloveReach = Amount;
 		} else {
@@ -287,8 +287,8 @@ public partial class Game : MonoBehaviour {
 	}
 	public virtual void  SetNames ( string message  ){
 		var info = message.Split(","[0]);
-		YourName = (string)info[0];
-		OppName = (string)info[1];
+		YourName = info[0];
+		OppName = info[1];
 	}
 	public virtual void  Fire ( GameObject WhichFire , bool EnableIt  ){
 		WhichFire.active = EnableIt;
