@@ -58,10 +58,10 @@ public class BulletInfo {
 	public Vector3 Origin;
 	public Vector3 LocalHit;
 
-	public BulletInfo(bool W, RaycastHit R, Vector3 O, Vector3 L) {
-		WasYou = W;
-		RayHit = R;
-		Origin = O;
-		LocalHit = L;
+	public BulletInfo(bool wasYou, RaycastHit rayHit, Vector3 origin, Vector3 localHit) {
+		WasYou = wasYou;
+		RayHit = rayHit;
+		Origin = origin;
+		LocalHit = localHit;
 	}
 }
