@@ -157,7 +157,7 @@ public partial class Game : MonoBehaviour
 				// Pages through divisions several at a time and goes back to the first page after
 				// the last one.
 				SeasonStandingsPage += SeasonVisibleDivisions;
-				if (SeasonStandingsPage >= Sport.kSssnDivisions.Length)
+				if (SeasonStandingsPage >= Sport.kSsnDivisions.Length)
 				{
 					SeasonStandingsPage = 0;
 				}

@@ -122,7 +122,7 @@ public partial class Game : MonoBehaviour
                             int TeamsWin = Sport.Ssn_WinsForTeam(Division[j]);
                             Records += TeamsWin.ToString() + "-" + (Sport.Ssn_CurWeek()-TeamsWin-1).ToString();
                         }
-                        SeasonRStandingsDivisions[i].text = Sport.kSssnDivisions[i+SeasonStandingsPage];
+                        SeasonRStandingsDivisions[i].text = Sport.kSsnDivisions[i+SeasonStandingsPage];
                         SeasonRStandingsTeams[i].text = Teams;
                         SeasonRStandingsRecords[i].text = Records;
                     }

@@ -74,7 +74,7 @@ public class Sports : MonoBehaviour
 		"Bayou", "Delta", "Mesa", "Canyon",
 		"Harbor", "Beacon", "Granite", "Foundry",
 		"Redwood", "Cascade", "Sierra", "Pioneer" };
-	public string[] kSssnDivisions = { "North", "South", "East", "West" };
+	public string[] kSsnDivisions = { "North", "South", "East", "West" };
 	public int kSsnTeamsPerDiv = 4;
 	public int kSsnWeeksReg = 16;
 	public int kSsnPlfRounds = 3;
